@@ -180,6 +180,10 @@ public partial class DungeonData : MonoBehaviour {
 	private int DBATTLEATTACK_PLAYER = 0;
 	private int DBATTLEATTACK_ENEMY = 1;
 	
+	private int DRESULT_WIN = 0;
+	private int DRESULT_LOSE = 1;
+	private int DRESULT_DRAW = 2;
+	
 	private int DBATTLEPROG_NONE = 0;
 	private int DBATTLEPROG_INIT = 1;
 	private int DBATTLEPROG_START = 2;

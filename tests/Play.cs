@@ -1,0 +1,34 @@
+// Starts the game as a fresh program would, through example/'s host, with a save folder of its own:
+// the scripts' static fields are put back to the values they had before the first game ran.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+	static readonly Dictionary<FieldInfo, object> launch = new Dictionary<FieldInfo, object>();
+
+	static Play()
+	{
+		foreach (Type type in typeof(Title).Assembly.GetTypes())
+		{
+			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly) launch[field] = field.GetValue(null);
+			}
+		}
+	}
+
+	public static GameHost Start(out string save)
+	{
+		foreach (var field in launch) field.Key.SetValue(null, field.Value);
+		save = Path.Combine(Path.GetTempPath(), "dungeon-test-" + Guid.NewGuid().ToString("N"));
+		return new GameHost(save);
+	}
+}
