@@ -145,14 +145,14 @@ public class GameHost
 			text.Append(PathOf(go)).Append(lines.Length == 1 ? ": " + lines[0] + "\n" : ":\n");
 			if (lines.Length > 1) foreach (string l in lines) text.Append("    ").Append(l).Append('\n');
 		}
-		text.Append("sprites:");
+		text.Append("images:");
 		foreach (GameObject go in Engine.Objects.Where(Shown))
 		{
 			OTObject sprite = (OTObject)go.GetComponent("OTAnimatingSprite");
-			if (sprite == null || sprite.alpha <= 0) continue;
+			if (!go.name.StartsWith("Image_") || sprite != null && sprite.alpha <= 0) continue;
 			text.Append(' ').Append(go.name);
 			if (go.renderer.material.mainTexture != null) text.Append('[').Append(go.renderer.material.mainTexture.name).Append(']');
-			if (sprite.tintColor.r < 1) text.Append("(dim)");
+			if (sprite != null && sprite.tintColor.r < 1) text.Append("(dim)");
 		}
 		AudioSource music = CYVINORSound.Instance == null ? null : (AudioSource)CYVINORSound.Instance.GetComponent("AudioSource");
 		text.Append("\nmusic: ").Append(music != null && music.isPlaying ? music.clip.name : "none");

@@ -1,6 +1,7 @@
 // Stand-ins for Unity's assets (not Unity itself): Texture and AudioClip are named blanks, and
 // Resources.Load reads text assets from Resources/ under Application.dataPath; a prefab path gives
-// a blank GameObject outside the scene, and any other path a blank Texture.
+// a blank GameObject outside the scene, its blank texture named after it, and any other path a
+// blank Texture.
 using System.IO;
 
 namespace UnityEngine
@@ -33,7 +34,12 @@ namespace UnityEngine
 					return new TextAsset { name = last, text = File.ReadAllText(file) };
 				}
 			}
-			if (path.StartsWith("Prefabs/")) return new GameObject(last, false);
+			if (path.StartsWith("Prefabs/"))
+			{
+				GameObject prefab = new GameObject(last, false);
+				prefab.renderer.material.mainTexture = new Texture(last);
+				return prefab;
+			}
 			return new Texture(path);
 		}
 	}
