@@ -32,3 +32,22 @@ public static class Play
 		return new GameHost(save);
 	}
 }
+
+public static class Screen
+{
+	/// <summary>The text of a TextMesh the scene holds, or null.</summary>
+	public static string Text(string path)
+	{
+		UnityEngine.GameObject go = UnityEngine.GameObject.Find(path);
+		return go == null ? null : ((UnityEngine.TextMesh)go.GetComponent("TextMesh")).text;
+	}
+
+	/// <summary>Writes a save file for a dungeon: clear flag, four clear members, then the mapping bytes.</summary>
+	public static void Save(string save, string dungeon, byte[] header, int cells, params int[] mapped)
+	{
+		byte[] bytes = new byte[5 + cells];
+		header.CopyTo(bytes, 0);
+		foreach (int cell in mapped) bytes[5 + cell] = 1;
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(save, dungeon + "svd"), bytes);
+	}
+}
