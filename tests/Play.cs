@@ -25,6 +25,35 @@ public static class Play
 		}
 	}
 
+	/// <summary>A corridor seven cells long; the party stands in its middle facing east.</summary>
+	public static readonly string[] Corridor = { "0000000", "0111110", "0000000" };
+
+	/// <summary>Writes a suspend file holding one floor (lives default to the party's jobs), then taps Start on the title, which resumes the party there.</summary>
+	public static GameHost Arena(string party, string lives, string items, string[] rows, string at, params string[] events)
+	{
+		GameHost host = Start(out string save);
+		lives = lives ?? string.Join(",", Array.ConvertAll(party.Split(','), job => job == "0" ? "0" : "1"));
+		var lines = new List<string> { "T001", "0", at, party, lives, "闘技場", "4", "1", "1", items, "FLOOR", at, at, rows[0].Length.ToString(), rows.Length.ToString() };
+		foreach (string row in rows) lines.Add(string.Join(",", row.ToCharArray()));
+		lines.Add(events.Length.ToString());
+		lines.AddRange(events);
+		File.WriteAllLines(Path.Combine(save, "sd"), lines);
+		host.Run("tap Image_ButtonStart");
+		return host;
+	}
+
+	/// <summary>Taps Next while it is shown; returns the messages seen, the first one included.</summary>
+	public static List<string> Next(GameHost host)
+	{
+		var seen = new List<string> { Screen.Text("Text_Message") };
+		for (int i = 0; i < 10 && UnityEngine.GameObject.Find("Image_ButtonNext").renderer.enabled; i++)
+		{
+			host.Run("tap Image_ButtonNext");
+			seen.Add(Screen.Text("Text_Message"));
+		}
+		return seen;
+	}
+
 	public static GameHost Start(out string save)
 	{
 		foreach (var field in launch) field.Key.SetValue(null, field.Value);
