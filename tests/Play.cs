@@ -46,7 +46,7 @@ public static class Play
 	public static List<string> Next(GameHost host)
 	{
 		var seen = new List<string> { Screen.Text("Text_Message") };
-		for (int i = 0; i < 10 && UnityEngine.GameObject.Find("Image_ButtonNext").renderer.enabled; i++)
+		for (int i = 0; i < 10 && UnityEngine.Engine.Scene == "Scene_GameMain" && UnityEngine.GameObject.Find("Image_ButtonNext").renderer.enabled; i++)
 		{
 			host.Run("tap Image_ButtonNext");
 			seen.Add(Screen.Text("Text_Message"));
