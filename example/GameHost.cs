@@ -123,10 +123,10 @@ public class GameHost
 		return Screen();
 	}
 
-	/// <summary>The centre of a sprite's layout cell, in screen pixels with y up.</summary>
+	/// <summary>The centre of the layout cell of a sprite the scene holds, in screen pixels with y up.</summary>
 	static Vector2? Centre(string name)
 	{
-		OTSprite sprite = OT.Sprite(name);
+		OTObject sprite = OT.ObjectByName(name);
 		if (sprite == null) return null;
 		Rect cell = sprite.rect;
 		return new Vector2(cell.x + cell.width / 2, UnityEngine.Screen.height + cell.y + cell.height / 2);
