@@ -5,23 +5,12 @@ using Xunit;
 
 public class DungeonTests
 {
-	static GameHost Enter(int dungeon, out string save, int members = 1)
-	{
-		GameHost host = Play.Start(out save);
-		host.Run("tap Image_ButtonStart");
-		host.Run("tap Image_ButtonRect_" + dungeon);
-		host.Run("tap Image_ButtonDecide");
-		for (int i = 0; i < members; i++) host.Run("tap Image_ButtonAdditive");
-		host.Run("tap Image_ButtonDecide");
-		return host;
-	}
-
 	static Vector3 Camera() { return GameObject.Find("Camera_3DView").transform.position; }
 
 	[Fact]
 	public void ThePartyWalksTurnsIsBlockedByRockAndMapsWhatItSees()
 	{
-		GameHost host = Enter(0, out _);
+		GameHost host = Play.Enter(0, out _);
 		Assert.NotNull(GameObject.Find("DungeonParts/Object_5_1"));
 		Assert.Null(GameObject.Find("DungeonParts/Object_4_2"));
 		Assert.Contains("at 1,5 facing N", host.Run("tap Image_ButtonDown-1"));
@@ -60,7 +49,7 @@ public class DungeonTests
 	[Fact]
 	public void SuspendResumesOnTheNextStartLoadRewindsTheFloorAndRetireSavesTheMap()
 	{
-		GameHost host = Enter(0, out string save);
+		GameHost host = Play.Enter(0, out string save);
 		host.Run("tap Image_ButtonUp-1");
 		host.Run("tap Image_ButtonMenu");
 		host.Run("tap Image_ButtonSuspend");

@@ -29,8 +29,7 @@ public class EventTests
 	[Fact]
 	public void StairsLeadToTheOtherFloorAndTheWayOutLeavesTheDungeon()
 	{
-		GameHost host = Play.Start(out _);
-		foreach (string command in new[] { "tap Image_ButtonStart", "tap Image_ButtonRect_1", "tap Image_ButtonDecide", "tap Image_ButtonAdditive", "tap Image_ButtonDecide" }) host.Run(command);
+		GameHost host = Play.Enter(1, out _);
 		Assert.StartsWith("== Scene_DungeonSelect", host.Run("tap Image_ButtonDown-1"));
 
 		foreach (string command in new[] { "tap Image_ButtonRect_1", "tap Image_ButtonDecide", "tap Image_ButtonAdditive", "tap Image_ButtonDecide" }) host.Run(command);
@@ -136,8 +135,7 @@ public class EventTests
 	[Fact]
 	public void TheGoalRecordsTheClearAndThePartyAndReturnsToTheSelect()
 	{
-		GameHost host = Play.Start(out string save);
-		foreach (string command in new[] { "tap Image_ButtonStart", "tap Image_ButtonRect_0", "tap Image_ButtonDecide", "tap Image_ButtonAdditive", "tap Image_ButtonDecide" }) host.Run(command);
+		GameHost host = Play.Enter(0, out string save);
 		host.Run("tap Image_ButtonUp-1");
 		host.Run("tap Image_ButtonUp-1");
 		host.Run("tap Image_ButtonUp-1");

@@ -42,6 +42,18 @@ public static class Play
 		return host;
 	}
 
+	/// <summary>Starts a game and enters the dungeon on the given button of the first page with a warrior.</summary>
+	public static GameHost Enter(int dungeon, out string save)
+	{
+		GameHost host = Play.Start(out save);
+		host.Run("tap Image_ButtonStart");
+		host.Run("tap Image_ButtonRect_" + dungeon);
+		host.Run("tap Image_ButtonDecide");
+		host.Run("tap Image_ButtonAdditive");
+		host.Run("tap Image_ButtonDecide");
+		return host;
+	}
+
 	/// <summary>Taps Next while it is shown; returns the messages seen, the first one included.</summary>
 	public static List<string> Next(GameHost host)
 	{
