@@ -31,7 +31,6 @@ namespace UnityEngine
 		public Transform transform { get { return transformPart; } }
 		public Renderer renderer { get { return rendererPart ?? (rendererPart = new Renderer { gameObject = this }); } }
 		public Camera camera { get { return cameraPart ?? (cameraPart = new Camera { gameObject = this }); } }
-		internal TextMesh textMesh { get { return textPart; } }
 
 		internal bool activeInHierarchy
 		{
