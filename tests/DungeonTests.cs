@@ -18,6 +18,9 @@ public class DungeonTests
 		Assert.Contains("at 1,5 facing W", host.Run("tap Image_ButtonUp-1"));
 		host.Run("tap Image_ButtonRight-1");
 		Assert.Contains("at 1,5 facing E", host.Run("tap Image_ButtonRight-1"));
+		Quaternion east = Quaternion.AngleAxis(90, Vector3.up) * Quaternion.AngleAxis(7, Vector3.right);
+		Quaternion turned = GameObject.Find("Camera_3DView").transform.rotation;
+		Assert.Equal((east.x, east.y, east.z, east.w), (turned.x, turned.y, turned.z, turned.w));
 		Assert.Contains("at 2,5 facing E", host.Run("tap Image_ButtonUp-1"));
 		Assert.Equal((20f, -50f), (Camera().x, Camera().z));
 		Assert.Contains("at 1,5 facing E", host.Run("tap Image_ButtonDown-1"));
