@@ -10,6 +10,14 @@ public class BattleTests
 		return host;
 	}
 
+	/// <summary>From the meeting: Next, the first member, Attack.</summary>
+	static void FirstMemberAttacks(GameHost host)
+	{
+		host.Run("tap Image_ButtonNext");
+		host.Run("tap Image_MemberBG_0");
+		host.Run("tap Image_ButtonAttack");
+	}
+
 	[Theory]
 	[InlineData(1, 1, "魔物を倒した！")]
 	[InlineData(2, 2, "魔物を倒した！")]
@@ -24,9 +32,7 @@ public class BattleTests
 	{
 		GameHost host = Meet(job + ",0,0,0", element.ToString());
 		Assert.Equal("魔物と遭遇した！", Screen.Text("Text_Message"));
-		host.Run("tap Image_ButtonNext");
-		host.Run("tap Image_MemberBG_0");
-		host.Run("tap Image_ButtonAttack");
+		FirstMemberAttacks(host);
 		host.Run("tap Image_ButtonNext");
 		Assert.Equal(outcome, Screen.Text("Text_Message"));
 	}
@@ -65,9 +71,7 @@ public class BattleTests
 	public void ASamuraiTakesTheEnemyWithHim()
 	{
 		GameHost host = Meet("4,1,0,0", "4");
-		host.Run("tap Image_ButtonNext");
-		host.Run("tap Image_MemberBG_0");
-		host.Run("tap Image_ButtonAttack");
+		FirstMemberAttacks(host);
 		Assert.Contains("魔物を倒したが、\nサムライも致命傷を負った。", Play.Next(host));
 		Assert.Equal(new[] { 0, 1, 0, 0 }, DungeonData.iMemberLife);
 		Assert.Equal(0, DungeonData.iEventData[0][0][DungeonData.DEVENTDATA_TYPE]);
@@ -106,18 +110,14 @@ public class BattleTests
 		GameHost host = Play.Arena("2,0,0,0", "1,0,0,0", "0,0,0", Play.Corridor, "2,1,1", "4,4,1,0,0,0,0,0");
 		host.Run("tap Image_ButtonUp-1");
 		host.Run("tap Image_ButtonUp-1");
-		host.Run("tap Image_ButtonNext");
-		host.Run("tap Image_MemberBG_0");
-		host.Run("tap Image_ButtonAttack");
+		FirstMemberAttacks(host);
 		Assert.Contains("パーティは全滅しました…", Play.Next(host));
 		Assert.Equal("このフロアをやり直しますか？", Screen.Text("Text_Message"));
 		Assert.Contains("dungeon: B1 at 2,1 facing E | party: アーチャー alive\n", host.Run("tap Image_ButtonYes"));
 
 		host.Run("tap Image_ButtonUp-1");
 		host.Run("tap Image_ButtonUp-1");
-		host.Run("tap Image_ButtonNext");
-		host.Run("tap Image_MemberBG_0");
-		host.Run("tap Image_ButtonAttack");
+		FirstMemberAttacks(host);
 		Play.Next(host);
 		Assert.StartsWith("== Scene_DungeonSelect", host.Run("tap Image_ButtonNo"));
 	}
