@@ -32,7 +32,7 @@ public class EventTests
 		GameHost host = Play.Enter(1, out _);
 		Assert.StartsWith("== Scene_DungeonSelect", host.Run("tap Image_ButtonDown-1"));
 
-		foreach (string command in new[] { "tap Image_ButtonRect_1", "tap Image_ButtonDecide", "tap Image_ButtonAdditive", "tap Image_ButtonDecide" }) host.Run(command);
+		Play.Choose(host, 1);
 		// Up, Left, Right, Yes and Next: east, north past the key, round to the key door, open it, then west to the stairs.
 		foreach (char tap in "ULUURUURUULUULUUYNNUUULUUU") host.Run("tap Image_Button" + tap switch { 'U' => "Up-1", 'L' => "Left-1", 'R' => "Right-1", 'Y' => "Yes", _ => "Next" });
 		Assert.Contains("dungeon: B2 at 4,3 facing E", host.Screen());

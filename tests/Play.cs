@@ -47,11 +47,17 @@ public static class Play
 	{
 		GameHost host = Play.Start(out save);
 		host.Run("tap Image_ButtonStart");
+		Choose(host, dungeon);
+		return host;
+	}
+
+	/// <summary>On the dungeon select, chooses the given button of the page and enters with a warrior.</summary>
+	public static void Choose(GameHost host, int dungeon)
+	{
 		host.Run("tap Image_ButtonRect_" + dungeon);
 		host.Run("tap Image_ButtonDecide");
 		host.Run("tap Image_ButtonAdditive");
 		host.Run("tap Image_ButtonDecide");
-		return host;
 	}
 
 	/// <summary>Taps Next while it is shown; returns the messages seen, the first one included.</summary>
