@@ -248,10 +248,6 @@ public class CYVINORCommon : MonoBehaviour {
 	//ランダム
 	public int getRandom(int max)
 	{
-		// Reseeds from the tick count on every call, so two calls within the same tick return the
-		// same value.
-		Random.seed = System.Environment.TickCount;
-		
 		// Result is in 0 to max-1; max of 0 or less yields 0.
 		return Random.Range(0,max);
 	}

@@ -1788,8 +1788,10 @@ public partial class DungeonData : MonoBehaviour
 				iEventProg++;
 			}
 		} else if ( iEventType == DEVENTTYPE_ACTION_MOVE ) {
+			iEventType = DEVENTTYPE_NONE;
 			iEventProg ++;
 		} else if ( iEventType == DEVENTTYPE_ACTION_DIR ) {
+			iEventType = DEVENTTYPE_NONE;
 			iEventProg ++;
 		} else if ( iEventType == DEVENTTYPE_MESSAGE ) {
 			if ( iMessageProg == 0 ) {

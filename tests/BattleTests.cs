@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -142,5 +143,11 @@ public class BattleTests
 		Assert.Equal((3, 1), (events[0][1], events[0][2]));
 		host.Run("tap Image_ButtonLeft-1");
 		Assert.Equal("魔物と遭遇した！", Screen.Text("Text_Message"));
+		Assert.True(Enumerable.Range(0, 20).Select(_ => CYVINORCommon.Instance.getRandom(1000)).Distinct().Count() > 10);
+
+		host = Play.Arena("1,0,0,0", null, "0,0,0", Play.Corridor, "3,1,1", "9,4,1,0,0,0,0,0", "10,5,1,0,0,0,0,0");
+		host.Run("tap Image_ButtonUp-1");
+		Assert.Contains("at 5,1 facing E", host.Run("tap Image_ButtonUp-1"));
+		Assert.Contains("at 4,1 facing E", host.Run("tap Image_ButtonDown-1"));
 	}
 }

@@ -59,7 +59,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random generator = new System.Random();
-		public static int seed { set { generator = new System.Random(value); } }
 		/// <summary>max is exclusive; max at or below min gives min.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 	}
