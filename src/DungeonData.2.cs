@@ -374,8 +374,8 @@ public partial class DungeonData : MonoBehaviour
 
 
 		strPath = Application.persistentDataPath;
-		// Windows editor and player builds read from c:\test instead of persistentDataPath.
-		if ((Application.platform == RuntimePlatform.WindowsEditor) || (Application.platform == RuntimePlatform.WindowsPlayer)) {
+		// The Windows editor reads from c:\test instead of persistentDataPath.
+		if (Application.platform == RuntimePlatform.WindowsEditor) {
 			strPath = "c:\\test";
 		}
 

@@ -590,8 +590,7 @@ public partial class DungeonData : MonoBehaviour {
 
 		sDebugStr = "MakeSuspendData()\n";
 
-		if (Application.platform == RuntimePlatform.WindowsEditor ||
-		   Application.platform == RuntimePlatform.WindowsPlayer) {
+		if (Application.platform == RuntimePlatform.WindowsEditor) {
 			savePath = "c:\\test";
 		}
 		sDebugStr = "000\n";
@@ -689,8 +688,7 @@ public partial class DungeonData : MonoBehaviour {
 	private void DeleteSuspendData(){
 		string savePath = Application.persistentDataPath;
 		string savefileName = "sd";
-		if (Application.platform == RuntimePlatform.WindowsEditor ||
-		    Application.platform == RuntimePlatform.WindowsPlayer) {
+		if (Application.platform == RuntimePlatform.WindowsEditor) {
 			savePath = "c:\\test";
 		}
 		if (File.Exists (savePath + "/" + savefileName)){
@@ -700,8 +698,7 @@ public partial class DungeonData : MonoBehaviour {
 	private bool CheckSuspendData(){
 		string savePath = Application.persistentDataPath;
 		string savefileName = "sd";
-		if (Application.platform == RuntimePlatform.WindowsEditor ||
-		    Application.platform == RuntimePlatform.WindowsPlayer) {
+		if (Application.platform == RuntimePlatform.WindowsEditor) {
 			savePath = "c:\\test";
 		}
 		if (File.Exists (savePath + "/" + savefileName)){
@@ -729,8 +726,7 @@ public partial class DungeonData : MonoBehaviour {
 			savefileName = sDungeonFileName+"svd";
 		}
 		sDebugStr += " 1:"+savefileName;
-		if (Application.platform == RuntimePlatform.WindowsEditor ||
-		    Application.platform == RuntimePlatform.WindowsPlayer) {
+		if (Application.platform == RuntimePlatform.WindowsEditor) {
 			savePath = "c:\\test";
 		}
 		sDebugStr += " 2";

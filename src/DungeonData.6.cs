@@ -8,8 +8,8 @@ public partial class DungeonData : MonoBehaviour
 	public static void WriteSaveData() {
 		// セーブデータのバイト数
 		int len = 0;
-		// On Windows editor and player builds this path is replaced below, so only other platforms
-		// write under persistentDataPath.
+		// Only in the Windows editor is this path replaced below, so every player build writes under
+		// persistentDataPath.
 		string path = Application.persistentDataPath;
 		sDebugStr = "WriteSaveData()";
 		string fileName;
@@ -20,8 +20,7 @@ public partial class DungeonData : MonoBehaviour
 			fileName = sDungeonFileName + "svd";
 		}
 
-		if(Application.platform == RuntimePlatform.WindowsEditor
-		|| Application.platform == RuntimePlatform.WindowsPlayer ) {
+		if(Application.platform == RuntimePlatform.WindowsEditor ) {
 			path = "c:\\test";
 		}
 		sDebugStr += "0\n";

@@ -486,7 +486,7 @@ public class DungeonInfo : MonoBehaviour
 					filename = DungeonSelect.sDungeonFileName[DungeonSelect.iSelectedDungeon] + "svd";
 				}
 			
-				if((Application.platform == RuntimePlatform.WindowsPlayer)||(Application.platform == RuntimePlatform.WindowsEditor)){
+				if(Application.platform == RuntimePlatform.WindowsEditor){
 					localpath = @"c:\test";
 				}
 				
@@ -561,7 +561,7 @@ public class DungeonInfo : MonoBehaviour
 				filename = DungeonSelect.sDungeonFileName[DungeonSelect.iSelectedDungeon] + "svd";
 			}
 			
-			if((Application.platform == RuntimePlatform.WindowsPlayer)||(Application.platform == RuntimePlatform.WindowsEditor)){
+			if(Application.platform == RuntimePlatform.WindowsEditor){
 				localpath = @"c:\test";
 			}
 			

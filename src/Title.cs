@@ -144,8 +144,8 @@ public class Title : MonoBehaviour
 		string path = Application.persistentDataPath;
 		string file = "sd";
 		
-		// On Windows the file is looked up in a fixed folder instead of the persistent data path.
-		if ( Application.platform == RuntimePlatform.WindowsPlayer  || Application.platform == RuntimePlatform.WindowsEditor )
+		// In the Windows editor the file is looked up in a fixed folder instead of the persistent data path.
+		if ( Application.platform == RuntimePlatform.WindowsEditor )
 		{
 			path = "c:\\test";
 		}
