@@ -425,10 +425,10 @@ public class DungeonSelect : MonoBehaviour {
 		//静的アセットからデータを読み込み、各データに配置する
 		TextAsset csvFile = Resources.Load("MapData/list") as TextAsset;
         //CSVファイルから必要な情報を読み出す
-        sList = csvFile.text.Split('\n');
-		// The last element of the split is not given a slot, so a file ending in a newline yields
-		// exactly one entry per data line; the loop below stops at the first empty line, and a
-		// file with no trailing empty line would run past the arrays.
+        sList = (csvFile.text.TrimEnd('\n') + "\n").Split('\n');
+		// The text is split with exactly one newline at its end, whether or not the file has one,
+		// and that last empty element is not given a slot, so there is one entry per data line;
+		// the loop below stops at the first empty line.
 		sDungeonFileName = new string[sList.Length-1];
 		sDungeonName = new string[sList.Length-1];
 		iLevel = new int[sList.Length-1];

@@ -72,6 +72,15 @@ public static class Play
 		return seen;
 	}
 
+	/// <summary>Runs with the text of a shipped file of Resources/MapData changed, then puts the file back.</summary>
+	public static void WithMapData(string file, Func<string, string> change, Action run)
+	{
+		string path = Path.Combine(AppContext.BaseDirectory, "Resources", "MapData", file);
+		byte[] shipped = File.ReadAllBytes(path);
+		File.WriteAllText(path, change(File.ReadAllText(path)));
+		try { run(); } finally { File.WriteAllBytes(path, shipped); }
+	}
+
 	public static GameHost Start(out string save)
 	{
 		foreach (var field in launch) field.Key.SetValue(null, field.Value);

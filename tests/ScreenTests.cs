@@ -49,6 +49,9 @@ public class ScreenTests
 		host.Run("drag Image_ButtonReturn -200 0");
 		Assert.StartsWith("== Scene_DungeonInfo", host.Run("tap Image_ButtonRect_0"));
 		Assert.Equal("深淵の迷宮", Screen.Text("Text_DungeonName"));
+
+		Play.WithMapData("list.txt", text => text.TrimEnd('\n'), () => Assert.Contains("Image_Button_D4 ", Play.Start(out _).Run("tap Image_ButtonStart")));
+		Assert.Equal(new[] { "始まりの洞窟", "地下水路", "罠の回廊", "魔物の巣", "封印の間", "深淵の迷宮" }, DungeonSelect.sDungeonName);
 	}
 
 	[Fact]
