@@ -198,10 +198,8 @@ public partial class DungeonData : MonoBehaviour
 		Debug.Log("ReadDungeonDataAssets() fileName:" + fileName);
 
 		TextAsset ta = Resources.Load("MapData/" + fileName) as TextAsset;
-		// The text is split on '\n' only, so files with CRLF endings keep a trailing '\r' on each
-		// line. int.Parse accepts surrounding whitespace, but the "FLOOR" comparison and
-		// sDungeonName keep the '\r'.
-		textAsset = ta.text.Split('\n');
+		// CRLF endings are turned into '\n' before the split, so no line keeps a trailing '\r'.
+		textAsset = ta.text.Replace("\r\n", "\n").Split('\n');
 
 		// Stops at the first empty line as well as at the end. A blank line inside the data ends
 		// parsing early, and the empty entry after a final newline is skipped.

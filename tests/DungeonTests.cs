@@ -30,6 +30,9 @@ public class DungeonTests
 		Assert.Equal(new[] { 0, 1, 0, 0, 0, 0, 0 }, DungeonData.iMappingData[0][4]);
 		host.Run("tap Image_MemberBG_0");
 		Assert.Equal("職業:ウォーリア　属性:火\nスキル:なし", Screen.Text("Text_Message"));
+
+		Play.WithMapData("D001.txt", text => text.Replace("\n", "\r\n"), () => Assert.Contains("at 1,5 facing N", Play.Enter(0, out _).Screen()));
+		Assert.Equal("始まりの洞窟", DungeonData.sDungeonName);
 	}
 
 	[Fact]
