@@ -1874,6 +1874,8 @@ public partial class DungeonData : MonoBehaviour
 					iItemProg = 10;
 				} else if ( iPlayerItem [ iSelectedItem ] == DITEM_REVIVAL ) {
 					iItemProg = 90;
+				} else {
+					iItemProg = 999;
 				}
 				
 				go = GameObject.Find ( "Image_ItemBG_" + iSelectedItem );
