@@ -8,7 +8,7 @@ public partial class DungeonData : MonoBehaviour
 	/// line-driven state machine. The order is name, party size, floor count, level, three starting
 	/// items, then per floor a "FLOOR" marker, entrance, exit, width, height, map rows, event count
 	/// and event rows. Any malformed number throws FormatException and a short line throws
-	/// IndexOutOfRangeException, leaving the reader open.
+	/// IndexOutOfRangeException; the reader is closed either way.
 	/// </summary>
 	public void ReadDungeonData(string fileName) {
 		int iReadstate = DREADSTATE_NAME;
@@ -20,7 +20,7 @@ public partial class DungeonData : MonoBehaviour
 
 		Debug.Log("ReadDungeonData() path:" + strPath);
 		FileInfo fi = new FileInfo(strPath);
-		System.IO.StreamReader sr = new System.IO.StreamReader(fi.OpenRead());
+		using System.IO.StreamReader sr = new System.IO.StreamReader(fi.OpenRead());
 
 		// Peek returns -1 only at end of stream, so a file that stops mid-floor ends the loop with
 		// that floor's arrays partly filled.
@@ -380,7 +380,7 @@ public partial class DungeonData : MonoBehaviour
 		// The log label names ReadDungeonData although this method is running.
 		Debug.Log("ReadDungeonData() path:" + strPath + "/" + strFileName);
 		FileInfo fi = new FileInfo(strPath + "/" + strFileName);
-		System.IO.StreamReader sr = new System.IO.StreamReader(fi.OpenRead());
+		using System.IO.StreamReader sr = new System.IO.StreamReader(fi.OpenRead());
 		
 		while (sr.Peek() != -1) {
 			if (iWorkState == DREADSTATE_FILENAME) {

@@ -758,7 +758,7 @@ public partial class DungeonData : MonoBehaviour {
 		int data = 0;
 		byte[] t;
 		// ファイルの読み込み
-		FileStream fs = new FileStream (savePath+ "/" +savefileName, FileMode.Open, FileAccess.Read);
+		using FileStream fs = new FileStream (savePath+ "/" +savefileName, FileMode.Open, FileAccess.Read);
 		// バイナリリーダ
 		BinaryReader bin = new BinaryReader (fs);
 		// The file holds 5 header bytes (clear flag, four clear members) followed by one byte per

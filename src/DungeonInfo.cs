@@ -105,7 +105,7 @@ public class DungeonInfo : MonoBehaviour
 					
 					//★評価初期化
 					int iLevel = DungeonSelect.iLevel[DungeonSelect.iSelectedDungeon];
-					int iType = 2;
+					int iType = iLevel == 1 ? 1 : 2;
 					for(int i=0; i<5; i++) {
 						GameObject wk = GameObject.Find("GameObject_DungeonInfo");
 						GameObject wk2 = (GameObject)Instantiate(Resources.Load("Prefabs/dungeoninfo/Image_Star_" + iType));
@@ -514,7 +514,7 @@ public class DungeonInfo : MonoBehaviour
 				
 				int iPointer = 0;
 				byte[] readByteData;
-				FileStream fileStream    = new FileStream(localpath + "/" + filename, FileMode.Open, FileAccess.Read);
+				using FileStream fileStream    = new FileStream(localpath + "/" + filename, FileMode.Open, FileAccess.Read);
 				BinaryReader binaryStream = new BinaryReader( fileStream );
 				// ReadBytes returns fewer bytes than asked for if the file is shorter than
 				// iMakeSize, so a file written for a smaller map makes the indexing below throw.

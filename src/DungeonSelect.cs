@@ -462,7 +462,7 @@ public class DungeonSelect : MonoBehaviour {
 		//すでにそのダンジョンに潜っていたならロードする
 		if (File.Exists(path + "/" + fname)) {
 			byte[] btmp;
-			FileStream stream = new FileStream(path + "/" + fname, FileMode.Open, FileAccess.Read );
+			using FileStream stream = new FileStream(path + "/" + fname, FileMode.Open, FileAccess.Read );
 			BinaryReader reader = new BinaryReader(stream);
 			//クリアフラグ
 			btmp = reader.ReadBytes(2);

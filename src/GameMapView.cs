@@ -343,6 +343,7 @@ public class GameMapView : MonoBehaviour {
 							GameObject objCpy2 = Instantiate(_CubeEv) as GameObject;
 							objCpy2.name = "Plane_MapChip_Object_" + i;
 							objCpy2.transform.position = new Vector3((500) * (nx), -(500) * (ny), -980.0f);
+							objCpy2.transform.parent = _rootCube.transform;
 							
 							// 下り階段
 							if (EventData[i][DungeonData.DEVENTDATA_TYPE] == DungeonData.DEVENTTYPE_STAIR_DOWN) {
@@ -394,7 +395,6 @@ public class GameMapView : MonoBehaviour {
 							if (b_visible) {
 								objCpy2.renderer.material.mainTextureOffset = VecPosition;
 								objCpy2.transform.rotation = Quaternion.Euler(90.0f, 180.0f, 0.0f);
-								objCpy2.transform.parent = _rootCube.transform;
 								objCpy2.renderer.enabled = true;
 							}
 						}
