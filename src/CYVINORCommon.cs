@@ -8,14 +8,14 @@ public class CYVINORCommon : MonoBehaviour {
 	/// <summary>
 	/// Alpha step per frame; 0.1 means a full fade takes about ten frames.
 	/// </summary>
-	static public float DFEED_NUM = 0.1f;
+	static public float DFADE_NUM = 0.1f;
 	/// <summary>
-	/// Left at zero by default, so DFEED_IN is 0 and the four fade states are 0 to 3.
+	/// Left at zero by default, so DFADE_IN is 0 and the four fade states are 0 to 3.
 	/// </summary>
-	static public int DFEED_IN;
-	static public int DFEED_IDLE = 1;
-	static public int DFEED_OUT = 2;
-	static public int DFEED_OUT_END = 3;
+	static public int DFADE_IN;
+	static public int DFADE_IDLE = 1;
+	static public int DFADE_OUT = 2;
+	static public int DFADE_OUT_END = 3;
 	
 	/// <summary>
 	/// Zero by default; BGM and jingle indexes run 0 to 6 and must match the order of
@@ -56,8 +56,8 @@ public class CYVINORCommon : MonoBehaviour {
 	static public int DSOUND_SE_WARP = 22;
 	static public int DSOUND_SE_WEAPON = 23;
 	
-	public static int iFeedState;
-	public static string sFeedScene;
+	public static int iFadeState;
+	public static string sFadeScene;
 	
 	protected static CYVINORCommon instance;
 
@@ -263,49 +263,49 @@ public class CYVINORCommon : MonoBehaviour {
 	/// <summary>
 	/// Starts every scene fully black and fading in, with no scene queued.
 	/// </summary>
-	public void feedInit()
+	public void fadeInit()
 	{
-		iFeedState = DFEED_IN;
+		iFadeState = DFADE_IN;
 		OT.Sprite("Image_BG_Fade").alpha = 1.0f;
-		sFeedScene = string.Empty;
+		sFadeScene = string.Empty;
 	}
 	
 	/// <summary>
 	/// Advances the fade one step per call and returns the current state; it must be called every
 	/// frame to progress.
 	/// </summary>
-	public int feedProc()
+	public int fadeProc()
 	{
-		if ( iFeedState == DFEED_IN )
+		if ( iFadeState == DFADE_IN )
 		{
-			OT.Sprite("Image_BG_Fade").alpha -= DFEED_NUM;
+			OT.Sprite("Image_BG_Fade").alpha -= DFADE_NUM;
 			
 			if ( OT.Sprite("Image_BG_Fade").alpha <= 0.0f )
 			{
 				OT.Sprite("Image_BG_Fade").alpha = 0.0f;
-				iFeedState = DFEED_IDLE;
+				iFadeState = DFADE_IDLE;
 			}
 		}
-		else if ( iFeedState == DFEED_OUT )
+		else if ( iFadeState == DFADE_OUT )
 		{
-			OT.Sprite("Image_BG_Fade").alpha += DFEED_NUM;
+			OT.Sprite("Image_BG_Fade").alpha += DFADE_NUM;
 			
 			if ( OT.Sprite("Image_BG_Fade").alpha >= 1.0f )
 			{
 				OT.Sprite("Image_BG_Fade").alpha = 1.0f;
-				iFeedState = DFEED_OUT_END;
+				iFadeState = DFADE_OUT_END;
 			}
 		}
-		return iFeedState;
+		return iFadeState;
 	}
 	
-	public void SetFeedOut(string scene)
+	public void SetFadeOut(string scene)
 	{
 		// An empty scene name is ignored, leaving the fade state unchanged.
 		if ( scene.CompareTo(string.Empty) != 0 )
 		{
-			iFeedState = DFEED_OUT;
-			sFeedScene = scene;
+			iFadeState = DFADE_OUT;
+			sFadeScene = scene;
 		}
 	}
 }

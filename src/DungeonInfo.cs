@@ -37,7 +37,7 @@ public class DungeonInfo : MonoBehaviour
 		// ------------------------------------------------------ 初期化処理
 		void Start ()
 		{
-				CYVINORCommon.Instance.feedInit();
+				CYVINORCommon.Instance.fadeInit();
 				fTime = 0;
 				
 				rButtonRect = new Rect[] {
@@ -246,12 +246,12 @@ public class DungeonInfo : MonoBehaviour
 				}
 				
 				//フェードイン
-				int iFeedProc = CYVINORCommon.Instance.feedProc();
+				int iFadeProc = CYVINORCommon.Instance.fadeProc();
 				// Input is ignored while a fade is running; when the fade-out ends, the scene
-				// named by SetFeedOut is loaded.
-				if(iFeedProc != CYVINORCommon.DFEED_IDLE) {
-					if(iFeedProc == CYVINORCommon.DFEED_OUT_END) {
-						Application.LoadLevel(CYVINORCommon.sFeedScene);
+				// named by SetFadeOut is loaded.
+				if(iFadeProc != CYVINORCommon.DFADE_IDLE) {
+					if(iFadeProc == CYVINORCommon.DFADE_OUT_END) {
+						Application.LoadLevel(CYVINORCommon.sFadeScene);
 					}
 					return;
 				}
@@ -363,7 +363,7 @@ public class DungeonInfo : MonoBehaviour
 								MakeDebugSaveData();
 							}
 							
-							CYVINORCommon.Instance.SetFeedOut("Scene_MemberSelect");
+							CYVINORCommon.Instance.SetFadeOut("Scene_MemberSelect");
 							
 							GameObject gameObject2 = GameObject.Find("Text_Message2");
 							TextMesh mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
@@ -372,7 +372,7 @@ public class DungeonInfo : MonoBehaviour
 						}
 						// ×ボタン
 						if(CYVINORInput.Instance.CheckRelease(CYVINORCommon.Instance.HitRect(rButtonRect[3]),true) == true) {
-							CYVINORCommon.Instance.SetFeedOut("Scene_DungeonSelect");
+							CYVINORCommon.Instance.SetFadeOut("Scene_DungeonSelect");
 							
 							GameObject gameObject2 = GameObject.Find("Text_Message2");
 							TextMesh mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");

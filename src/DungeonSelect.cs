@@ -57,7 +57,7 @@ public class DungeonSelect : MonoBehaviour {
 	//===============================
 	void Start() {
 		//フェードイン初期設定
-		CYVINORCommon.Instance.feedInit();
+		CYVINORCommon.Instance.fadeInit();
 		
 		//スクロール初期値セット
 		fTime = 0;
@@ -169,10 +169,10 @@ public class DungeonSelect : MonoBehaviour {
 	//===============================
 	void Update() {
 		//フェードイン処理
-		int feedState = CYVINORCommon.Instance.feedProc();
-		if(feedState != CYVINORCommon.DFEED_IDLE) {
-			if(feedState == CYVINORCommon.DFEED_OUT_END) {
-				Application.LoadLevel(CYVINORCommon.sFeedScene);
+		int fadeState = CYVINORCommon.Instance.fadeProc();
+		if(fadeState != CYVINORCommon.DFADE_IDLE) {
+			if(fadeState == CYVINORCommon.DFADE_OUT_END) {
+				Application.LoadLevel(CYVINORCommon.sFadeScene);
 			}
 			return;
 		}
@@ -261,7 +261,7 @@ public class DungeonSelect : MonoBehaviour {
 								// Resets the shared data path index before the info scene is
 								// loaded.
 								iFilePath=0;
-								CYVINORCommon.Instance.SetFeedOut("Scene_DungeonInfo");
+								CYVINORCommon.Instance.SetFadeOut("Scene_DungeonInfo");
 							}
 							else {//BEEP SE
 								CYVINORSound.Instance.PlaySoundSE(5, CYVINORCommon.DSOUND_SE_BEEP);
@@ -270,7 +270,7 @@ public class DungeonSelect : MonoBehaviour {
 					}
 					//戻るボタンを押した
 					if(CYVINORInput.Instance.CheckRelease(CYVINORCommon.Instance.HitRect(rButtonRect[DONEPAGEBUTTON_NUM]), true)) {
-						CYVINORCommon.Instance.SetFeedOut("Scene_Title");
+						CYVINORCommon.Instance.SetFadeOut("Scene_Title");
 					}
 				}
 			}else {//スクロール中

@@ -43,7 +43,7 @@ public class Hint : MonoBehaviour
 
 	void Start()
 	{
-		CYVINORCommon.Instance.feedInit();
+		CYVINORCommon.Instance.fadeInit();
 
 		fTime = 0;		
 		
@@ -114,14 +114,14 @@ public class Hint : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		int ret = CYVINORCommon.Instance.feedProc();
+		int ret = CYVINORCommon.Instance.fadeProc();
 		// While a fade is running, input is ignored; once a fade-out finishes, the scene stored by
-		// SetFeedOut is loaded.
-		if( ret != CYVINORCommon.DFEED_IDLE ) 
+		// SetFadeOut is loaded.
+		if( ret != CYVINORCommon.DFADE_IDLE ) 
 		{
-			if( ret == CYVINORCommon.DFEED_OUT_END )
+			if( ret == CYVINORCommon.DFADE_OUT_END )
 			{
-				Application.LoadLevel( CYVINORCommon.sFeedScene );
+				Application.LoadLevel( CYVINORCommon.sFadeScene );
 			}
 			return;
 		}
@@ -185,7 +185,7 @@ public class Hint : MonoBehaviour
 					// swipe over it does not leave the screen.
 					if( CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect( rButtonRect[0] ), true ) )
 					{
-						CYVINORCommon.Instance.SetFeedOut( "Scene_Title" );
+						CYVINORCommon.Instance.SetFadeOut( "Scene_Title" );
 					}						
 				}
 			}

@@ -30,7 +30,7 @@ public class Manual : MonoBehaviour{
 	void Start ()
 	{
 		//フェード用
-		CYVINORCommon.Instance.feedInit();
+		CYVINORCommon.Instance.fadeInit();
 		
 		fTime = 0;
 		
@@ -109,11 +109,11 @@ public class Manual : MonoBehaviour{
 	void Update ()
 	{
 		//フェード制御
-		int fStatus = CYVINORCommon.Instance.feedProc();
+		int fStatus = CYVINORCommon.Instance.fadeProc();
 		
 		// Input is read only while no fade is running, so a swipe or tap cannot start during the
 		// fade-in or after leaving for the title has begun.
-		if(fStatus == CYVINORCommon.DFEED_IDLE)
+		if(fStatus == CYVINORCommon.DFADE_IDLE)
 		{
 			//入力初期設定
 			CYVINORInput.Instance.InputControl();
@@ -188,7 +188,7 @@ public class Manual : MonoBehaviour{
 					}
 					else if(CYVINORInput.Instance.CheckRelease(CYVINORCommon.Instance.HitRect(rButtonRect[0]), true))
 					{
-						CYVINORCommon.Instance.SetFeedOut("Scene_Title");
+						CYVINORCommon.Instance.SetFadeOut("Scene_Title");
 					}
 				}
 			}
@@ -308,10 +308,10 @@ public class Manual : MonoBehaviour{
 				}
 			}
 		}
-		else if(fStatus == CYVINORCommon.DFEED_OUT_END)
+		else if(fStatus == CYVINORCommon.DFADE_OUT_END)
 		{
-			// The scene chosen by SetFeedOut is loaded only once the fade-out has finished.
-			Application.LoadLevel(CYVINORCommon.sFeedScene);
+			// The scene chosen by SetFadeOut is loaded only once the fade-out has finished.
+			Application.LoadLevel(CYVINORCommon.sFadeScene);
 		}
 	}
 	

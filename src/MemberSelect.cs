@@ -34,7 +34,7 @@ public class MemberSelect : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		CYVINORCommon.Instance.feedInit();
+		CYVINORCommon.Instance.fadeInit();
 		
 		fTime = 0;
 
@@ -132,13 +132,13 @@ public class MemberSelect : MonoBehaviour
 		
 		
 		// While a fade is running, input is ignored; when the fade-out ends the scene named by
-		// SetFeedOut is loaded.
-		int iRes = CYVINORCommon.Instance.feedProc();
-		if( iRes != CYVINORCommon.DFEED_IDLE )
+		// SetFadeOut is loaded.
+		int iRes = CYVINORCommon.Instance.fadeProc();
+		if( iRes != CYVINORCommon.DFADE_IDLE )
 		{
-			if( iRes == CYVINORCommon.DFEED_OUT_END )
+			if( iRes == CYVINORCommon.DFADE_OUT_END )
 			{
-				Application.LoadLevel( CYVINORCommon.sFeedScene );
+				Application.LoadLevel( CYVINORCommon.sFadeScene );
 			}
 			return;
 		}
@@ -233,7 +233,7 @@ public class MemberSelect : MonoBehaviour
 				if( iSelectedMemberNum>0 )
 				{
 					CYVINORSound.Instance.PlaySoundSE( 5,CYVINORCommon.DSOUND_SE_STEP_STAIR);
-					CYVINORCommon.Instance.SetFeedOut("Scene_GameMain");
+					CYVINORCommon.Instance.SetFadeOut("Scene_GameMain");
 				}
 				else
 				{
@@ -243,7 +243,7 @@ public class MemberSelect : MonoBehaviour
 			if( CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect(rButtonRect[6]),true ) )
 			{
 				debugStr = "return";
-				CYVINORCommon.Instance.SetFeedOut("Scene_DungeonInfo");
+				CYVINORCommon.Instance.SetFadeOut("Scene_DungeonInfo");
 			}			
 		}
 		else

@@ -38,7 +38,7 @@ public class Staff : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		CYVINORCommon.Instance.feedInit();
+		CYVINORCommon.Instance.fadeInit();
 		
 		fTime = 0;
 
@@ -85,12 +85,12 @@ public class Staff : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		int iRes = CYVINORCommon.Instance.feedProc();
-		if( iRes != CYVINORCommon.DFEED_IDLE )
+		int iRes = CYVINORCommon.Instance.fadeProc();
+		if( iRes != CYVINORCommon.DFADE_IDLE )
 		{
-			if( iRes == CYVINORCommon.DFEED_OUT_END )
+			if( iRes == CYVINORCommon.DFADE_OUT_END )
 			{
-				Application.LoadLevel( CYVINORCommon.sFeedScene );
+				Application.LoadLevel( CYVINORCommon.sFadeScene );
 			}
 			return;
 		}
@@ -158,7 +158,7 @@ public class Staff : MonoBehaviour
 			}
 			else if(CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect(rButtonRect[0]),true ) )
 			{
-				CYVINORCommon.Instance.SetFeedOut("Scene_Title");
+				CYVINORCommon.Instance.SetFadeOut("Scene_Title");
 			}			
 		}
 		else

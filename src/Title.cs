@@ -28,7 +28,7 @@ public class Title : MonoBehaviour
 	//***************************************************************
 	void Start()
 	{
-		CYVINORCommon.Instance.feedInit();
+		CYVINORCommon.Instance.fadeInit();
 		
 		//スタートタイムを書く
 		fTime = 0;
@@ -85,13 +85,13 @@ public class Title : MonoBehaviour
 	{
 		// While a fade is running no input is read, so a button cannot trigger a second scene
 		// change mid-fade.
-		int stat = CYVINORCommon.Instance.feedProc();
-		if ( stat != CYVINORCommon.DFEED_IDLE )
+		int stat = CYVINORCommon.Instance.fadeProc();
+		if ( stat != CYVINORCommon.DFADE_IDLE )
 		{
-			if ( stat == CYVINORCommon.DFEED_OUT_END )
+			if ( stat == CYVINORCommon.DFADE_OUT_END )
 			{
 				// The scene is loaded only once the fade-out has reached full black.
-				Application.LoadLevel(CYVINORCommon.sFeedScene);
+				Application.LoadLevel(CYVINORCommon.sFadeScene);
 			}
 			return;
 		}
@@ -105,27 +105,27 @@ public class Title : MonoBehaviour
 			// dungeon selection.
 			if ( CheckSuspendData() )
 			{
-				CYVINORCommon.Instance.SetFeedOut("Scene_GameMain");
+				CYVINORCommon.Instance.SetFadeOut("Scene_GameMain");
 			}
 			else
 			{
-				CYVINORCommon.Instance.SetFeedOut("Scene_DungeonSelect");
+				CYVINORCommon.Instance.SetFadeOut("Scene_DungeonSelect");
 			}
 		}
 		//操作方法
 		if ( CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect( rButtonRect[1] ), true ) )
 		{
-			CYVINORCommon.Instance.SetFeedOut("Scene_Manual");
+			CYVINORCommon.Instance.SetFadeOut("Scene_Manual");
 		}
 		//ヒント
 		if ( CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect( rButtonRect[2] ), true ) )
 		{
-			CYVINORCommon.Instance.SetFeedOut("Scene_Hint");
+			CYVINORCommon.Instance.SetFadeOut("Scene_Hint");
 		}
 		//スタッフ
 		if ( CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect( rButtonRect[3] ), true ) )
 		{
-			CYVINORCommon.Instance.SetFeedOut("Scene_Staff");
+			CYVINORCommon.Instance.SetFadeOut("Scene_Staff");
 		}
 		//終了ボタン
 		if ( CYVINORInput.Instance.CheckRelease( CYVINORCommon.Instance.HitRect( rButtonRect[4] ), true ) )
