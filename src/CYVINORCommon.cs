@@ -211,18 +211,18 @@ public class CYVINORCommon : MonoBehaviour {
 	{
 		// Design screen is 480 by 800; a device narrower than 0.6 width per height is treated as
 		// the wide case below.
-		float aspect = (float)480 / (float)800;
+		float aspect = 480f / 800f;
 		//横長
 		if (aspect > (float)Screen.width/(float)Screen.height)
 		{
 			//確定
-			rect.y = ((float)480 * ((float)Screen.height/(float)Screen.width)) - rect.y - rect.height;
+			rect.y = (480f * ((float)Screen.height/(float)Screen.width)) - rect.y - rect.height;
 		}
 		//縦長
 		else
 		{
 			//確定
-			rect.y = (float)800 - rect.y - rect.height;
+			rect.y = 800f - rect.y - rect.height;
 		}
 		return rect;
 	}

@@ -77,7 +77,7 @@ public partial class DungeonData : MonoBehaviour
 					// Below that, (50 + iBlinkCnt)/100 falls from 1.0 to 0.5. The brightness makes
 					// a smooth 0.5–1–0.5 pulse. The clamps are guards; this range never reaches
 					// them.
-					float col = ( float ) ( 100f - ( iBlinkCnt-50 ) ) / 100f;
+					float col = ( 100f - ( iBlinkCnt-50 ) ) / 100f;
 					if ( col > 1 ) {
 						col = 1f;
 					} else if ( col < 0 ) {
@@ -87,7 +87,7 @@ public partial class DungeonData : MonoBehaviour
 					go = GameObject.Find ( "Image_MemberBG_" + cnt );
 					go.transform.position = new Vector3 ( go.transform.position.x, -414f, -470f );
 				} else {
-					float col = ( float ) ( 50f + iBlinkCnt ) / 100f;
+					float col = ( 50f + iBlinkCnt ) / 100f;
 					if ( col > 1 ) {
 						col = 1f;
 					} else if ( col < 0 ) {
@@ -121,7 +121,7 @@ public partial class DungeonData : MonoBehaviour
 					go = GameObject.Find ( "Image_ItemBG_" + cnt );
 					go.transform.position = new Vector3 ( go.transform.position.x, -283f, -470f );
 				} else if ( iBlinkCnt > 50 ) {
-					float col = ( float ) ( 100f - ( iBlinkCnt-50 ) ) / 100f;
+					float col = ( 100f - ( iBlinkCnt-50 ) ) / 100f;
 					if ( col > 1 ) {
 						col = 1f;
 					} else if ( col < 0 ) {
@@ -131,7 +131,7 @@ public partial class DungeonData : MonoBehaviour
 					go = GameObject.Find ( "Image_ItemBG_" + cnt );
 					go.transform.position = new Vector3 ( go.transform.position.x, -290f, -470f );
 				} else {
-					float col = ( float ) ( 50f + iBlinkCnt ) / 100f;
+					float col = ( 50f + iBlinkCnt ) / 100f;
 					if ( col > 1 ) {
 						col = 1f;
 					} else if ( col < 0 ) {
@@ -147,7 +147,7 @@ public partial class DungeonData : MonoBehaviour
 					go = GameObject.Find ( "Image_ItemBG_" + cnt );
 					go.transform.position = new Vector3 ( go.transform.position.x, -283f, -470f );
 				} else if ( iBlinkCnt > 50 ) {
-					float col = ( float ) ( 100f - ( iBlinkCnt-50 ) ) / 100f;
+					float col = ( 100f - ( iBlinkCnt-50 ) ) / 100f;
 					if ( col > 1 ) {
 						col = 1f;
 					} else if ( col < 0 ) {
@@ -157,7 +157,7 @@ public partial class DungeonData : MonoBehaviour
 					go = GameObject.Find ( "Image_ItemBG_" + cnt );
 					go.transform.position = new Vector3 ( go.transform.position.x, -290f, -470f );
 				} else {
-					float col = ( float ) ( 50f + iBlinkCnt ) / 100f;
+					float col = ( 50f + iBlinkCnt ) / 100f;
 					if ( col > 1 ) {
 						col = 1f;
 					} else if ( col < 0 ) {
@@ -189,12 +189,12 @@ public partial class DungeonData : MonoBehaviour
 			SetCommandPattern ();
 			// The dark overlay rises 0.02 per frame up to 0.5 (25 frames). The text rises to full
 			// in 50 frames.
-			OT.Sprite ( "Image_BG_GameOver" ).alpha += ( float ) 0.02;
+			OT.Sprite ( "Image_BG_GameOver" ).alpha += 0.02f;
 			if ( OT.Sprite ( "Image_BG_GameOver" ).alpha >= 0.5f ) {
 				OT.Sprite ( "Image_BG_GameOver" ).alpha = 0.5f;
 			}
 			
-			OT.Sprite ( "Image_GameOver" ).alpha += ( float ) 0.02;
+			OT.Sprite ( "Image_GameOver" ).alpha += 0.02f;
 			if ( OT.Sprite ( "Image_GameOver" ).alpha >= 1 ) {
 				OT.Sprite ( "Image_GameOver" ).alpha = 1;
 			}
@@ -1811,7 +1811,7 @@ public partial class DungeonData : MonoBehaviour
 				iEventProg ++;
 			}
 		} else if ( iEventType == DEVENTTYPE_GOAL ) {
-			OT.Sprite ( "Image_Clear" ).alpha += (float)0.02;
+			OT.Sprite ( "Image_Clear" ).alpha += 0.02f;
 			if ( OT.Sprite ( "Image_Clear" ).alpha >= 1 ) {
 				OT.Sprite ( "Image_Clear" ).alpha = 1;
 			}

@@ -764,7 +764,7 @@ public partial class DungeonData : MonoBehaviour {
 		// The file holds 5 header bytes (clear flag, four clear members) followed by one byte per
 		// tile of every floor, row by row. With two floors of 10x10 tiles fileData is 5 + 100 +
 		// 100 = 205 bytes.
-		t = bin.ReadBytes ((int)fileData);
+		t = bin.ReadBytes (fileData);
 		sDebugStr += " 5";
 		// クリア判定
 		iClearFlag = t[0];

@@ -522,11 +522,11 @@ public class DungeonInfo : MonoBehaviour
 				
 				// Only four member slots are read here regardless of DMEMBER_MAX, and these slots
 				// are later used to load icons for every index below DMEMBER_MAX.
-				iClearFlag = (int)readByteData[0];
-					iClearMember[0] = (int)readByteData[1];
-					iClearMember[1] = (int)readByteData[2];
-					iClearMember[2] = (int)readByteData[3];
-					iClearMember[3] = (int)readByteData[4];
+				iClearFlag = readByteData[0];
+					iClearMember[0] = readByteData[1];
+					iClearMember[1] = readByteData[2];
+					iClearMember[2] = readByteData[3];
+					iClearMember[3] = readByteData[4];
 				
 				for(int n=0; n<iMappingData.Length; n++) {
 					for(int v=0; v<iMappingData[n].Length; v++) {
@@ -536,7 +536,7 @@ public class DungeonInfo : MonoBehaviour
 							// floor, row by row. Cell (n,v,x) sits at 5 plus the running count of
 							// earlier cells, so this loop order must match the layout used when
 							// the file size was computed.
-							iMappingData[n][v][x] = (int)readByteData[5 + iPointer];
+							iMappingData[n][v][x] = readByteData[5 + iPointer];
 							iPointer++;
 						}
 					}
@@ -587,11 +587,11 @@ public class DungeonInfo : MonoBehaviour
 			}
 			// The layout is the same as the one ReadSaveData reads: a clear flag and four member
 			// bytes first, then every mapping cell at offset 5 onward, each set to 1 (explored).
-			bytedata[(0)] = (byte)iClearFlag;
-			bytedata[(1)] = (byte)iClearMember[0];
-			bytedata[(2)] = (byte)iClearMember[1];
-			bytedata[(3)] = (byte)iClearMember[2];
-			bytedata[(4)] = (byte)iClearMember[3];
+			bytedata[0] = (byte)iClearFlag;
+			bytedata[1] = (byte)iClearMember[0];
+			bytedata[2] = (byte)iClearMember[1];
+			bytedata[3] = (byte)iClearMember[2];
+			bytedata[4] = (byte)iClearMember[3];
 			for(int n=0; n<DungeonData.iMappingData.Length; n++) {
 				for(int v=0; v<DungeonData.iMappingData[n].Length; v++) {
 					for(int x=0; x<DungeonData.iMappingData[n][v].Length; x++) {

@@ -440,8 +440,8 @@ public class DungeonSelect : MonoBehaviour {
 		// throws.
 		while(sList[iLine].CompareTo(string.Empty)!=0) {
 			var sValues = sList[iLine].Split(',');
-			sDungeonFileName[iLine] = (string)sValues[0];
-			sDungeonName[iLine] = (string)sValues[1];
+			sDungeonFileName[iLine] = sValues[0];
+			sDungeonName[iLine] = sValues[1];
 			iLevel[iLine] = int.Parse(sValues[2]);
 			iDungeonCapacity[iLine] = int.Parse(sValues[3]);
 			iFloorNum[iLine] = int.Parse(sValues[4]);

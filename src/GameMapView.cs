@@ -539,7 +539,7 @@ public class GameMapView : MonoBehaviour {
 	/// </summary>
 	/// <param name="name">オブジェクト名</param>
 	private static void DestroyObject(string name) {
-		GameObject _Obj = (GameObject)GameObject.Find(name);
+		GameObject _Obj = GameObject.Find(name);
 		// Unity's Object.Destroy takes effect at the end of the frame, so the destroyed object can
 		// still be found by name until then.
 		Object.Destroy(_Obj);
