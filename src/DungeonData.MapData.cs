@@ -227,7 +227,6 @@ public partial class DungeonData : MonoBehaviour {
 			Vector3 m_vcEventPosition=new Vector3(0,0,0);
 			string	m_sObjectName=string.Empty;
 			string  m_sPlaneName=string.Empty;
-			float	fpos=0;
 			
 			// Billboards turn to face the camera unless a type below clears this flag. Obstacles
 			// keep their fixed orientation.

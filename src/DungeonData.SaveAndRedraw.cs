@@ -106,7 +106,6 @@ public partial class DungeonData : MonoBehaviour
 
 		// イベント配置
 		for (int i = 0; i < iEventData[iPlayerFloor].Length; i++) {
-			string str = string.Empty;
 			if(iEventData[iPlayerFloor][i][DEVENTDATA_TYPE] == DEVENTTYPE_NONE)
 				continue;
 

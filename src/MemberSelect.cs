@@ -347,8 +347,6 @@ public class MemberSelect : MonoBehaviour
 		
 	    GameObject obj;
 		
-		GameObject TextObj = GameObject.Find("GameObject_MemberSelect");
-
 	    int check;
 		//立ち絵
 		check = index - 1;

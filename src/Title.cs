@@ -140,7 +140,6 @@ public class Title : MonoBehaviour
 	/// </summary>
 	private bool CheckSuspendData()
 	{
-		int date = 0;
 		string path = Application.persistentDataPath;
 		string file = "sd";
 		
