@@ -583,18 +583,18 @@ public partial class DungeonData : MonoBehaviour
 					} else if ( iBattleProgMain == 22 ) {
 						// ResultCheck is called here for the animation and again in state 23 for
 						// the outcome. Both calls pass the same arguments, so both must give the
-						// same result. 0 means the enemy falls, 1 means the member dies, 2 means
-						// both.
+						// same result. DRESULT_WIN means the enemy falls, DRESULT_LOSE means the
+						// member dies, DRESULT_DRAW means both.
 						int effectType = ResultCheck ( CYVINORCommon.Instance.iJobElemental [ iSelectedMember [ iActionMember ] ], iEventData [ iPlayerFloor ] [ iBattleEnemyNum ] [ DEVENTDATA_VAL1 ] );
 						
 						iAnimeState = 1;
-						if ( effectType == 0 ) {
+						if ( effectType == DRESULT_WIN ) {
 							iAnimeObjectNum [ DANIMEOBJNUM_MEMBER_ATTACK ] = 1;
 							CYVINORSound.Instance.PlaySoundSE ( 0, CYVINORCommon.DSOUND_SE_HIT_ATTACK );
-						} else if ( effectType == 1 ) {
+						} else if ( effectType == DRESULT_LOSE ) {
 							iAnimeObjectNum [ DANIMEOBJNUM_ENEMY_ATTACK_0 + iActionMember ] = 1;
 							CYVINORSound.Instance.PlaySoundSE ( 0, CYVINORCommon.DSOUND_SE_HIT_DAMAGE );
-						} else if ( effectType == 2 ) {
+						} else if ( effectType == DRESULT_DRAW ) {
 							iAnimeObjectNum [ DANIMEOBJNUM_MEMBER_ATTACK ] = 1;
 							iAnimeObjectNum [ DANIMEOBJNUM_ENEMY_ATTACK_0 + iActionMember ] = 1;
 							CYVINORSound.Instance.PlaySoundSE ( 0, CYVINORCommon.DSOUND_SE_HIT_ATTACK );
@@ -602,11 +602,11 @@ public partial class DungeonData : MonoBehaviour
 						iBattleProgMain ++;
 					} else if ( iBattleProgMain == 23 ) {
 						int result = ResultCheck ( CYVINORCommon.Instance.iJobElemental [ iSelectedMember [ iActionMember ] ], iEventData [ iPlayerFloor ] [ iBattleEnemyNum ] [ DEVENTDATA_VAL1 ] );
-						if ( result == 0 ) {
+						if ( result == DRESULT_WIN ) {
 							iBattleProgMain = 25;
-						} else if ( result == 1 ) {
+						} else if ( result == DRESULT_LOSE ) {
 							iBattleProgMain = 30;
-						} else if ( result == 2 ) {
+						} else if ( result == DRESULT_DRAW ) {
 							iBattleProgMain = 35;
 						}
 						
@@ -881,9 +881,9 @@ public partial class DungeonData : MonoBehaviour
 							SetMessage ( CYVINORCommon.Instance.sJobName [ iSelectedMember[ iEnemyAttackTarget ] ] + "に\n襲い掛かってきた！" );
 							
 							iAnimeState = 1;
-							// Any result other than 0 on the enemy's attack means the member dies
-							// but takes the enemy down too (state 10).
-							if ( result == 0 ) {
+							// Any result other than DRESULT_WIN on the enemy's attack means the member
+							// dies but takes the enemy down too (state 10).
+							if ( result == DRESULT_WIN ) {
 								iAnimeObjectNum [ DANIMEOBJNUM_ENEMY_ATTACK_0 + iEnemyAttackTarget ] = 1;
 								CYVINORSound.Instance.PlaySoundSE ( 0, CYVINORCommon.DSOUND_SE_HIT_DAMAGE );
 								iBattleProgMain = 5;
@@ -1302,7 +1302,7 @@ public partial class DungeonData : MonoBehaviour
 			}
 		} else if ( iEventType == DEVENTTYPE_STAIR_END ) {
 			if ( FadeIN () ) {
-				iEventType = 0;
+				iEventType = DEVENTTYPE_NONE;
 				iEventProg = 0;
 				iStairProg = 0;
 			}

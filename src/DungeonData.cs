@@ -443,7 +443,7 @@ public partial class DungeonData : MonoBehaviour {
 		//デバッグ用にメンバーを変更
 		if (iDebugNum == 1) {
 			MemberSelect.iSelectedMemberNum = 4;
-			MemberSelect.iSelectedMember = new int[4] { CYVINORCommon.DJOB_ARCHER, 0, 0, 0 };
+			MemberSelect.iSelectedMember = new int[4] { CYVINORCommon.DJOB_ARCHER, CYVINORCommon.DJOB_NONE, CYVINORCommon.DJOB_NONE, CYVINORCommon.DJOB_NONE };
 		}
 		
 		sDebugStr2 += "1 ";

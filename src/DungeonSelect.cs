@@ -97,7 +97,7 @@ public class DungeonSelect : MonoBehaviour {
 			// only when it and every earlier entry are cleared; e.g. 7 cleared of the first 10
 			// gives iClearPage 1 only if the first 5 are all cleared, and the scan stops at the
 			// first page that is not complete.
-			if(i>0&&(i+1)%5==0) {
+			if(i>0&&(i+1)%DONEPAGEBUTTON_NUM==0) {
 				if(iClearFlagCnt == i+1) {
 					iClearPage++;
 				}

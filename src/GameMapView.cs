@@ -317,7 +317,7 @@ public class GameMapView : MonoBehaviour {
 					// coordinate. Event chips are named by event index.
 					objCpy1.name = "Plane_MapChip_" + nx + "_" + ny;
 					objCpy1.transform.position = new Vector3((500) * (nx), -(500) * (ny), -970.0f);
-					VecPosition = new Vector2(1f/16f * MapData[ny][nx], 0.0f);
+					VecPosition = new Vector2(fChipBaseWidth_map * MapData[ny][nx], 0.0f);
 					objCpy1.renderer.material.mainTextureOffset = VecPosition;
 					objCpy1.transform.rotation = Quaternion.Euler(90.0f, 180.0f, 0.0f);
 					objCpy1.transform.parent = _rootCube.transform;
