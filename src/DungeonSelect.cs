@@ -11,7 +11,7 @@ public class DungeonSelect : MonoBehaviour {
 	private const int DRETURN_RIGHT = 4;
 	//デバッグ用
 	private int iDebugNum;
-	private bool iDebugDungeonUnLock;//ダンジョン解除フラグ
+	private bool bDebugDungeonUnLock;//ダンジョン解除フラグ
 	private int iTouchCnt;
 	private float fTime;
 	//矩形領域
@@ -21,9 +21,6 @@ public class DungeonSelect : MonoBehaviour {
 	// ---------------
 	private string res;
 	private string debugStr;
-	// --------------
-	// -------------- ここから今回改造部分 --------------
-	// --------------
 	public static string[] sTitle;				// メッセージウィンドウに表示する各見出し
 	public static string[] sMain;
 	//リストスクロール
@@ -43,9 +40,9 @@ public class DungeonSelect : MonoBehaviour {
 	//ダンジョンボタン選択
 	public static int iSelectedDungeon;
 	//クリア演出
-	private int iEnsSate;
+	private int iClearEffectState;
 	private int iClearDungeonNum;	//クリアしたダンジョンの順番
-	private float iClearScaleX;
+	private float fClearScaleX;
 	//一人プレイ用ページ進行
 	private int DPAGE_MAX = 5;
 	private int DPAGE_SPACE = 490;
@@ -106,7 +103,7 @@ public class DungeonSelect : MonoBehaviour {
 				}
 			}
 		}
-		if(iDebugDungeonUnLock)iClearPage=5;
+		if(bDebugDungeonUnLock)iClearPage=5;
 		
 		//ページごとに各ボタン情報更新
 		SetButtonInfo(iListIndex);
@@ -125,7 +122,7 @@ public class DungeonSelect : MonoBehaviour {
 		CYVINORSound.Instance.PlaySoundBGM(CYVINORCommon.DSOUND_BGM_TITLE);
 		
 		//クリア状況
-		iEnsSate = 0;
+		iClearEffectState = 0;
 		//フィールドにクリア挑戦中のダンジョンがないか調べ、あればクリア演出をあわせて行わせる
 		try {
 			debugStr = "sClearDungeonName:"+DungeonData.sClearDungeonName+"\n";
@@ -133,7 +130,7 @@ public class DungeonSelect : MonoBehaviour {
 			// matching button on the current page is hidden first so the animation can show it
 			// again. If no button on the page matches, iClearDungeonNum keeps its previous value.
 			if(DungeonData.sClearDungeonName.CompareTo(string.Empty)!=0) {
-				iEnsSate = 1;
+				iClearEffectState = 1;
 				for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
 					if(((iListIndex*DONEPAGEBUTTON_NUM)+i<sDungeonName.Length)&&(DungeonData.sClearDungeonName.CompareTo(sDungeonName[(iListIndex*DONEPAGEBUTTON_NUM)+i])==0)) {
 						GameObject objclear = GameObject.Find("Image_ClearFlag_C_"+i);
@@ -179,29 +176,29 @@ public class DungeonSelect : MonoBehaviour {
 
 		CYVINORInput.Instance.InputControl();
 
-		if(iEnsSate == 0) {//クリア表示四角演出なし
+		if(iClearEffectState == 0) {//クリア表示四角演出なし
 			if(iScrollDir == 0) {//スクロールしていない
 				//左フリック、右フリック処理
 				if(CYVINORInput.Instance.SlideX() < -10 || CYVINORInput.Instance.SlideX() > 10) {
 					//スクロールベース場所取得
 					iScrollPosX = (int)CYVINORInput.Instance.SlideX();
 					//ボタンとフラグ玉スクロールさせる
-					for(int j = 0; j < DONEPAGEBUTTON_NUM; j++) {
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
 						// Three pages are placed side by side 490 apart (-450, 40, 530) so the
 						// neighbours slide in with the current page; names for index -1 or past
 						// the list are not found by the sprite helper.
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(j+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(j+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(j+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
 						
 						// The clear and lock marks are offset from their button by fixed amounts
 						// (360 and 198/199) and are reused per slot rather than per dungeon.
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + j, -450+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + j, 40+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + j, 530+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + j, -450+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + j, 40+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + j, 530+iScrollPosX+199);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + i, -450+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + i, 40+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + i, 530+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + i, -450+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + i, 40+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + i, 530+iScrollPosX+199);
 					}
 				}//スライドそのまま離した
 				else if(iScrollPosX != 0) {
@@ -248,16 +245,16 @@ public class DungeonSelect : MonoBehaviour {
 						iTouchCnt++;
 					}
 					//ダンジョン選択ボタンを押した
-					for(int list = 0; list < DONEPAGEBUTTON_NUM; list++) {
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
 						// Slots past the end of the list ignore taps.
-						if(((iListIndex*DONEPAGEBUTTON_NUM)+list<sDungeonName.Length)&&(CYVINORInput.Instance.CheckRelease(CYVINORCommon.Instance.HitRect(rButtonRect[list]), false))) {
+						if(((iListIndex*DONEPAGEBUTTON_NUM)+i<sDungeonName.Length)&&(CYVINORInput.Instance.CheckRelease(CYVINORCommon.Instance.HitRect(rButtonRect[i]), false))) {
 							// A dungeon is playable when its index is below (iClearPage+1)*5, so
 							// pages up to and including iClearPage are open; with iClearPage 1,
 							// indexes 0 to 9 are selectable and index 10 beeps.
-							if((iClearPage+1)*DONEPAGEBUTTON_NUM > (iListIndex*DONEPAGEBUTTON_NUM)+list) {
+							if((iClearPage+1)*DONEPAGEBUTTON_NUM > (iListIndex*DONEPAGEBUTTON_NUM)+i) {
 								//TAP SE
 								CYVINORSound.Instance.PlaySoundSE(5, CYVINORCommon.DSOUND_SE_KACHI_BTN);
-								iSelectedDungeon = ((iListIndex*DONEPAGEBUTTON_NUM)+list);
+								iSelectedDungeon = ((iListIndex*DONEPAGEBUTTON_NUM)+i);
 								// Resets the shared data path index before the info scene is
 								// loaded.
 								iFilePath=0;
@@ -278,17 +275,17 @@ public class DungeonSelect : MonoBehaviour {
 				if(iScrollDir == DLEFT) {//左へスクロール
 					iScrollPosX -= iScrollMoveX;
 					//ボタンとフラグ玉スクロールさせる
-					for(int p = 0; p < DONEPAGEBUTTON_NUM; p++) {
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(p+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(p+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(p+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
 						
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + p, -450+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + p, 40+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + p, 530+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + p, -450+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + p, 40+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + p, 530+iScrollPosX+199);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + i, -450+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + i, 40+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + i, 530+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + i, -450+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + i, 40+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + i, 530+iScrollPosX+199);
 					}
 					// The page index changes only once the offset passes a full page width, and
 					// SetButtonInfo then redraws every button for the new page before positions
@@ -306,17 +303,17 @@ public class DungeonSelect : MonoBehaviour {
 				else if(iScrollDir == DRIGHT) {//右へスクロール
 					iScrollPosX += iScrollMoveX;
 					//ボタンとフラグ玉スクロールさせる
-					for(int k = 0; k < DONEPAGEBUTTON_NUM; k++) {
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(k+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(k+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(k+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
 						
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + k, -450+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + k, 40+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + k, 530+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + k, -450+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + k, 40+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + k, 530+iScrollPosX+199);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + i, -450+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + i, 40+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + i, 530+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + i, -450+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + i, 40+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + i, 530+iScrollPosX+199);
 					}
 					if(iScrollPosX >= DPAGE_SPACE) {
 						iListIndex--;
@@ -333,34 +330,34 @@ public class DungeonSelect : MonoBehaviour {
 				if(iScrollDir == DRETURN_LEFT) {
 					iScrollPosX-=iScrollMoveX;
 					//ボタンとフラグ玉スクロールさせる
-					for(int l = 0; l < DONEPAGEBUTTON_NUM; l++) {
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(l+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(l+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(l+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
 						
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + l, -450+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + l, 40+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + l, 530+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + l, -450+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + l, 40+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + l, 530+iScrollPosX+199);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + i, -450+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + i, 40+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + i, 530+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + i, -450+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + i, 40+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + i, 530+iScrollPosX+199);
 					}
 					if(iScrollPosX <= 0) bEndFlag = true;
 				}
 				else if(iScrollDir == DRETURN_RIGHT) {
 					iScrollPosX+=iScrollMoveX;
 					//ボタンとフラグ玉スクロールさせる
-					for(int n = 0; n < DONEPAGEBUTTON_NUM; n++) {
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(n+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(n+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(n+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex)*DONEPAGEBUTTON_NUM)), 40+iScrollPosX);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530+iScrollPosX);
 						
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + n, -450+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + n, 40+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + n, 530+iScrollPosX+360);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + n, -450+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + n, 40+iScrollPosX+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + n, 530+iScrollPosX+199);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + i, -450+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + i, 40+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + i, 530+iScrollPosX+360);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + i, -450+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + i, 40+iScrollPosX+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + i, 530+iScrollPosX+199);
 					}
 					if(iScrollPosX >= 0) bEndFlag = true;
 				}
@@ -371,46 +368,46 @@ public class DungeonSelect : MonoBehaviour {
 				
 				//スクロール終了、位置をリセット
 				if(bEndFlag) {
-					for(int o = 0; o < DONEPAGEBUTTON_NUM; o++) {
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(o+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(o+((iListIndex)*DONEPAGEBUTTON_NUM)), 40);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(o+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530);
+					for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex-1)*DONEPAGEBUTTON_NUM)), -450);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex)*DONEPAGEBUTTON_NUM)), 40);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_Button_D"+(i+((iListIndex+1)*DONEPAGEBUTTON_NUM)), 530);
 						
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + o, -450+360); //-90
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + o, 40+360);	//400
-						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + o, 530+360);	//890
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + o, -450+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + o, 40+198);
-						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + o, 530+199);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_L_" + i, -450+360); //-90
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_C_" + i, 40+360);	//400
+						CYVINORSprite.Instance.ObjectSetXPos("Image_ClearFlag_R_" + i, 530+360);	//890
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_L_" + i, -450+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_C_" + i, 40+198);
+						CYVINORSprite.Instance.ObjectSetXPos("Image_LockFlag_R_" + i, 530+199);
 					}
 					iScrollDir = 0;
 					iScrollPosX = 0;
 				}
 			}
-		}else if(iEnsSate == 1) {//クリアした演出始め
+		}else if(iClearEffectState == 1) {//クリアした演出始め
 			//表示演出準備
-			iClearScaleX = 288f;	
-			CYVINORSprite.Instance.ObjectSetScaleX("Image_ClearFlag_C_"+iClearDungeonNum, iClearScaleX);
-			CYVINORSprite.Instance.ObjectSetScaleY("Image_ClearFlag_C_"+iClearDungeonNum, iClearScaleX/2);
+			fClearScaleX = 288f;	
+			CYVINORSprite.Instance.ObjectSetScaleX("Image_ClearFlag_C_"+iClearDungeonNum, fClearScaleX);
+			CYVINORSprite.Instance.ObjectSetScaleY("Image_ClearFlag_C_"+iClearDungeonNum, fClearScaleX/2);
 			GameObject objflag;
 			objflag = GameObject.Find("Image_ClearFlag_C_"+iClearDungeonNum);
 			objflag.renderer.enabled = true;
 			//演出
-			iEnsSate++;
-		}else if(iEnsSate == 2) {//クリアした演出ポップアップ
-			CYVINORSprite.Instance.ObjectSetScaleX("Image_ClearFlag_C_"+iClearDungeonNum, iClearScaleX);
-			CYVINORSprite.Instance.ObjectSetScaleY("Image_ClearFlag_C_"+iClearDungeonNum, iClearScaleX/2);
+			iClearEffectState++;
+		}else if(iClearEffectState == 2) {//クリアした演出ポップアップ
+			CYVINORSprite.Instance.ObjectSetScaleX("Image_ClearFlag_C_"+iClearDungeonNum, fClearScaleX);
+			CYVINORSprite.Instance.ObjectSetScaleY("Image_ClearFlag_C_"+iClearDungeonNum, fClearScaleX/2);
 			// Shrinks 30 per frame: 288, 258, ... reaching 96 or below after seven steps, then
 			// pins the final size.
-			iClearScaleX -= 30f;
-			if(iClearScaleX <= 96f) {
+			fClearScaleX -= 30f;
+			if(fClearScaleX <= 96f) {
 				CYVINORSound.Instance.PlaySoundSE(5, CYVINORCommon.DSOUND_SE_BOSU);//クリア爆発音
 				CYVINORSprite.Instance.ObjectSetScaleX("Image_ClearFlag_C_"+iClearDungeonNum, 96f);
 				CYVINORSprite.Instance.ObjectSetScaleY("Image_ClearFlag_C_"+iClearDungeonNum, 96f/2);
 				//演出が終わったのでクリアダンジョンを初期値に戻す（次回何度も処理されてしまうので）
 				DungeonData.sClearDungeonName = string.Empty;
 				//演出が終わったので演出なし状態に戻す
-				iEnsSate = 0;
+				iClearEffectState = 0;
 			}
 		}
 	}
@@ -454,7 +451,7 @@ public class DungeonSelect : MonoBehaviour {
 	// クリアフラグ配置
 	//=============================================================
 	public static int SetClearFlag(string fname) {
-		int x=0;
+		int flag=0;
 		//セーブ場所	保存場所のパス
 		var path = Application.persistentDataPath;
 		//ファイル名
@@ -466,10 +463,10 @@ public class DungeonSelect : MonoBehaviour {
 			BinaryReader reader = new BinaryReader(stream);
 			//クリアフラグ
 			btmp = reader.ReadBytes(2);
-			x = btmp[0];
+			flag = btmp[0];
 			stream.Close();
 			reader.Close();
-			return x;
+			return flag;
 		}
 		return 0;
 	}
@@ -490,30 +487,30 @@ public class DungeonSelect : MonoBehaviour {
 		// All marks are hidden before being re-enabled for the three visible pages, since the same
 		// six marks per slot are shared across pages.
 		for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
-			GameObject objButtonRewarrd;
-			objButtonRewarrd = GameObject.Find("Image_ClearFlag_L_"+i);
-			objButtonRewarrd.renderer.enabled = false;
-			objButtonRewarrd = GameObject.Find("Image_ClearFlag_C_"+i);
-			objButtonRewarrd.renderer.enabled = false;
-			objButtonRewarrd = GameObject.Find("Image_ClearFlag_R_"+i);
-			objButtonRewarrd.renderer.enabled = false;
-			objButtonRewarrd = GameObject.Find("Image_LockFlag_L_"+i);
-			objButtonRewarrd.renderer.enabled = false;
-			objButtonRewarrd = GameObject.Find("Image_LockFlag_C_"+i);
-			objButtonRewarrd.renderer.enabled = false;
-			objButtonRewarrd = GameObject.Find("Image_LockFlag_R_"+i);
-			objButtonRewarrd.renderer.enabled = false;
+			GameObject objFlag;
+			objFlag = GameObject.Find("Image_ClearFlag_L_"+i);
+			objFlag.renderer.enabled = false;
+			objFlag = GameObject.Find("Image_ClearFlag_C_"+i);
+			objFlag.renderer.enabled = false;
+			objFlag = GameObject.Find("Image_ClearFlag_R_"+i);
+			objFlag.renderer.enabled = false;
+			objFlag = GameObject.Find("Image_LockFlag_L_"+i);
+			objFlag.renderer.enabled = false;
+			objFlag = GameObject.Find("Image_LockFlag_C_"+i);
+			objFlag.renderer.enabled = false;
+			objFlag = GameObject.Find("Image_LockFlag_R_"+i);
+			objFlag.renderer.enabled = false;
 		}
 		
 		//現在より前のページ
 		if(iPage > 0) {
 			for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
 				if(((iPage-1)*DONEPAGEBUTTON_NUM)+i >= sDungeonName.Length) {
-					GameObject objButtonRewarrd;
-					objButtonRewarrd = GameObject.Find("Image_ClearFlag_L_"+i);
-					objButtonRewarrd.renderer.enabled = false;
-					objButtonRewarrd = GameObject.Find("Image_LockFlag_L_"+i);
-					objButtonRewarrd.renderer.enabled = false;
+					GameObject objFlag;
+					objFlag = GameObject.Find("Image_ClearFlag_L_"+i);
+					objFlag.renderer.enabled = false;
+					objFlag = GameObject.Find("Image_LockFlag_L_"+i);
+					objFlag.renderer.enabled = false;
 				}else {
 					//そのダンジョンを攻略しているかどうか
 					if(iClearFlag[((iPage-1)*DONEPAGEBUTTON_NUM)+i]>0) {
@@ -537,11 +534,11 @@ public class DungeonSelect : MonoBehaviour {
 		//現在のページ
 		for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
 			if(iPage*DONEPAGEBUTTON_NUM+i >= sDungeonName.Length) {
-				GameObject objButtonRewarrd;
-				objButtonRewarrd = GameObject.Find("Image_ClearFlag_C_"+i);
-				objButtonRewarrd.renderer.enabled = false;
-				objButtonRewarrd = GameObject.Find("Image_LockFlag_C_"+i);
-				objButtonRewarrd.renderer.enabled = false;
+				GameObject objFlag;
+				objFlag = GameObject.Find("Image_ClearFlag_C_"+i);
+				objFlag.renderer.enabled = false;
+				objFlag = GameObject.Find("Image_LockFlag_C_"+i);
+				objFlag.renderer.enabled = false;
 			}else {
 				//そのダンジョンを攻略しているかどうか
 				if(iClearFlag[iPage*DONEPAGEBUTTON_NUM+i]>0) {
@@ -565,11 +562,11 @@ public class DungeonSelect : MonoBehaviour {
 		if(iPage < DPAGE_MAX-1) {
 			for(int i = 0; i < DONEPAGEBUTTON_NUM; i++) {
 				if((iPage+1)*DONEPAGEBUTTON_NUM+i >= sDungeonName.Length) {
-					GameObject objButtonRewarrd;
-					objButtonRewarrd = GameObject.Find("Image_ClearFlag_R_"+i);
-					objButtonRewarrd.renderer.enabled = false;
-					objButtonRewarrd = GameObject.Find("Image_LockFlag_R_"+i);
-					objButtonRewarrd.renderer.enabled = false;
+					GameObject objFlag;
+					objFlag = GameObject.Find("Image_ClearFlag_R_"+i);
+					objFlag.renderer.enabled = false;
+					objFlag = GameObject.Find("Image_LockFlag_R_"+i);
+					objFlag.renderer.enabled = false;
 				}else {
 					//そのダンジョンを攻略しているかどうか
 					if(iClearFlag[((iPage+1)*DONEPAGEBUTTON_NUM)+i]>0) {
