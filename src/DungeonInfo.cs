@@ -107,10 +107,10 @@ public class DungeonInfo : MonoBehaviour
 					int iLevel = DungeonSelect.iLevel[DungeonSelect.iSelectedDungeon];
 					int iType = iLevel == 1 ? 1 : 2;
 					for(int i=0; i<5; i++) {
-						GameObject wk = GameObject.Find("GameObject_DungeonInfo");
-						GameObject wk2 = (GameObject)Instantiate(Resources.Load("Prefabs/dungeoninfo/Image_Star_" + iType));
-						wk2.transform.position = new Vector3(120 + i*35, -470, -480);
-						wk2.transform.parent = wk.transform;
+						GameObject gameobj = GameObject.Find("GameObject_DungeonInfo");
+						GameObject star = (GameObject)Instantiate(Resources.Load("Prefabs/dungeoninfo/Image_Star_" + iType));
+						star.transform.position = new Vector3(120 + i*35, -470, -480);
+						star.transform.parent = gameobj.transform;
 						
 						// Each star covers two levels of difficulty. Example: level 5 gives two
 						// full stars (type 2), one half star (type 1) and two empty ones (type 0).
@@ -123,12 +123,12 @@ public class DungeonInfo : MonoBehaviour
 					}
 					
 					//預かりアイテム表示
-					GameObject gameObject = GameObject.Find("Image_ItemBG_0");
-					gameObject.renderer.material.mainTexture = texItem[DungeonData.iPlayerItem[0]];
-					gameObject = GameObject.Find("Image_ItemBG_1");
-					gameObject.renderer.material.mainTexture = texItem[DungeonData.iPlayerItem[1]];
-					gameObject = GameObject.Find("Image_ItemBG_2");
-					gameObject.renderer.material.mainTexture = texItem[DungeonData.iPlayerItem[2]];
+					GameObject itemBG = GameObject.Find("Image_ItemBG_0");
+					itemBG.renderer.material.mainTexture = texItem[DungeonData.iPlayerItem[0]];
+					itemBG = GameObject.Find("Image_ItemBG_1");
+					itemBG.renderer.material.mainTexture = texItem[DungeonData.iPlayerItem[1]];
+					itemBG = GameObject.Find("Image_ItemBG_2");
+					itemBG.renderer.material.mainTexture = texItem[DungeonData.iPlayerItem[2]];
 				}
 				
 				bMapRedrawFlag = true;
@@ -155,25 +155,25 @@ public class DungeonInfo : MonoBehaviour
 				if(iClearFlag > 0) {
 					for(int i=0; i<CYVINORCommon.Instance.DMEMBER_MAX; i++) {
 						GameObject gameobj = GameObject.Find("GameObject_DungeonInfo");
-						GameObject wk = (GameObject)Instantiate(Resources.Load("Prefabs/dungeoninfo/Image_char_icon_" + iClearMember[i]));
-						wk.name = "Image_MemberBG_" + i + "_2";
-						wk.transform.position = new Vector3(25 + i*110, -580, -480);
-						wk.transform.parent = gameobj.transform;
+						GameObject icon = (GameObject)Instantiate(Resources.Load("Prefabs/dungeoninfo/Image_char_icon_" + iClearMember[i]));
+						icon.name = "Image_MemberBG_" + i + "_2";
+						icon.transform.position = new Vector3(25 + i*110, -580, -480);
+						icon.transform.parent = gameobj.transform;
 					}
 					
-					GameObject gameObject = GameObject.Find("Image_text_1");
-					gameObject.renderer.enabled = false;
+					GameObject textImage = GameObject.Find("Image_text_1");
+					textImage.renderer.enabled = false;
 				} else {
-					GameObject gameObject = GameObject.Find("Image_text_0");
-					gameObject.renderer.enabled = false;
+					GameObject textImage = GameObject.Find("Image_text_0");
+					textImage.renderer.enabled = false;
 				}
 				
 				//ゲームマップビューにマッピングデータ配置
 				if(iDebugNum == 1) {
-					for(int n=0; n<iMappingData.Length; n++) {
-						for(int v=0; v<iMappingData[n].Length; v++) {
-							for(int x=0; x<iMappingData[n][v].Length; x++) {
-								iMappingData[n][v][x] = 1;
+					for(int floor=0; floor<iMappingData.Length; floor++) {
+						for(int y=0; y<iMappingData[floor].Length; y++) {
+							for(int x=0; x<iMappingData[floor][y].Length; x++) {
+								iMappingData[floor][y][x] = 1;
 							}
 						}
 					}
@@ -213,13 +213,13 @@ public class DungeonInfo : MonoBehaviour
 					// An empty mapping grid, with every cell 0, means nothing has been explored
 					// yet, so the map is hidden and the "nothing written" message is shown.
 					if(CheckMappingData(iListIndex) == true) {
-						GameObject gameObject2 = GameObject.Find("Text_Message2");
-						TextMesh mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
-						mesh2.text = "Now Loading...";
+						GameObject textobj = GameObject.Find("Text_Message2");
+						TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
+						mesh.text = "Now Loading...";
 						
-						gameObject2 = GameObject.Find("Text_Message3");
-						mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
-						mesh2.text = "ﾀｯﾌﾟ:拡大";
+						textobj = GameObject.Find("Text_Message3");
+						mesh = (TextMesh)textobj.GetComponent("TextMesh");
+						mesh.text = "ﾀｯﾌﾟ:拡大";
 						
 						//マップのサイズ設定
 						GameMapView.DisplaySizeChange(GameMapView.DDISPSIZE_L);
@@ -232,13 +232,13 @@ public class DungeonInfo : MonoBehaviour
 						
 						GameMapView.MapRedraw2(DungeonData.iMapData[iListIndex], DungeonData.iEventData[iListIndex], iMappingData[iListIndex], iCameraMapX, iCameraMapY, DungeonData.iIn[iListIndex,2]);
 					} else {
-						GameObject gameObject2 = GameObject.Find("Text_Message2");
-						TextMesh mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
-						mesh2.text = "地図には何も\n書かれていない";
+						GameObject textobj = GameObject.Find("Text_Message2");
+						TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
+						mesh.text = "地図には何も\n書かれていない";
 						
-						gameObject2 = GameObject.Find("Text_Message3");
-						mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
-						mesh2.text = string.Empty;
+						textobj = GameObject.Find("Text_Message3");
+						mesh = (TextMesh)textobj.GetComponent("TextMesh");
+						mesh.text = string.Empty;
 						
 						GameMapView.DisplaySizeChange(GameMapView.DDISPSIZE_NONE);
 					}
@@ -365,18 +365,18 @@ public class DungeonInfo : MonoBehaviour
 							
 							CYVINORCommon.Instance.SetFadeOut("Scene_MemberSelect");
 							
-							GameObject gameObject2 = GameObject.Find("Text_Message2");
-							TextMesh mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
-							mesh2.text = string.Empty;
+							GameObject textobj = GameObject.Find("Text_Message2");
+							TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
+							mesh.text = string.Empty;
 							GameMapView.DisplaySizeChange(GameMapView.DDISPSIZE_NONE);
 						}
 						// ×ボタン
 						if(CYVINORInput.Instance.CheckRelease(CYVINORCommon.Instance.HitRect(rButtonRect[3]),true) == true) {
 							CYVINORCommon.Instance.SetFadeOut("Scene_DungeonSelect");
 							
-							GameObject gameObject2 = GameObject.Find("Text_Message2");
-							TextMesh mesh2 = (TextMesh)gameObject2.GetComponent("TextMesh");
-							mesh2.text = string.Empty;
+							GameObject textobj = GameObject.Find("Text_Message2");
+							TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
+							mesh.text = string.Empty;
 							GameMapView.DisplaySizeChange(GameMapView.DDISPSIZE_NONE);
 						}
 						// マップボタン
@@ -456,21 +456,21 @@ public class DungeonInfo : MonoBehaviour
 		
 		private void SetDungeonName(string str)
 		{
-				GameObject gameObject = GameObject.Find("Text_DungeonName");
-				TextMesh mesh = (TextMesh)gameObject.GetComponent("TextMesh");
+				GameObject textobj = GameObject.Find("Text_DungeonName");
+				TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
 				mesh.text = str;
 		}
 		
 		private void SetMessage(string str)
 		{
-				GameObject gameObject = GameObject.Find("Text_Message");
-				TextMesh mesh = (TextMesh)gameObject.GetComponent("TextMesh");
+				GameObject textobj = GameObject.Find("Text_Message");
+				TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
 				mesh.text = str;
 		}
 		private void SetMessage2(string str)
 		{
-				GameObject gameObject = GameObject.Find("Text_Message2");
-				TextMesh mesh = (TextMesh)gameObject.GetComponent("TextMesh");
+				GameObject textobj = GameObject.Find("Text_Message2");
+				TextMesh mesh = (TextMesh)textobj.GetComponent("TextMesh");
 				mesh.text = str;
 		}
 		
@@ -528,15 +528,15 @@ public class DungeonInfo : MonoBehaviour
 					iClearMember[2] = readByteData[3];
 					iClearMember[3] = readByteData[4];
 				
-				for(int n=0; n<iMappingData.Length; n++) {
-					for(int v=0; v<iMappingData[n].Length; v++) {
-						for(int x=0; x<iMappingData[n][v].Length; x++) {
+				for(int floor=0; floor<iMappingData.Length; floor++) {
+					for(int y=0; y<iMappingData[floor].Length; y++) {
+						for(int x=0; x<iMappingData[floor][y].Length; x++) {
 							// The save file is a 5-byte header (clear flag, then one member id per
 							// byte at offsets 1-4) followed by one byte per map cell, floor by
-							// floor, row by row. Cell (n,v,x) sits at 5 plus the running count of
+							// floor, row by row. Cell (floor,y,x) sits at 5 plus the running count of
 							// earlier cells, so this loop order must match the layout used when
 							// the file size was computed.
-							iMappingData[n][v][x] = readByteData[5 + iPointer];
+							iMappingData[floor][y][x] = readByteData[5 + iPointer];
 							iPointer++;
 						}
 					}
@@ -592,9 +592,9 @@ public class DungeonInfo : MonoBehaviour
 			bytedata[2] = (byte)iClearMember[1];
 			bytedata[3] = (byte)iClearMember[2];
 			bytedata[4] = (byte)iClearMember[3];
-			for(int n=0; n<DungeonData.iMappingData.Length; n++) {
-				for(int v=0; v<DungeonData.iMappingData[n].Length; v++) {
-					for(int x=0; x<DungeonData.iMappingData[n][v].Length; x++) {
+			for(int floor=0; floor<DungeonData.iMappingData.Length; floor++) {
+				for(int y=0; y<DungeonData.iMappingData[floor].Length; y++) {
+					for(int x=0; x<DungeonData.iMappingData[floor][y].Length; x++) {
 						bytedata[5 + iPointer] = 1;
 						iPointer++;
 					}
