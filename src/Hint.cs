@@ -78,22 +78,22 @@ public class Hint : MonoBehaviour
 		iScrollPosX = 0;
 		iScrollMoveX = 0;
 
-		GameObject g;
-		GameObject o;
+		GameObject orgImgObj;
+		GameObject setImgObj;
 
 		// ページコントロールを登録していく
 		for( int i = 0; i < DPAGE_MAX; i++ )
 		{
-			g = null;
-			o = null;
+			orgImgObj = null;
+			setImgObj = null;
 
-			g = GameObject.Find ("Image_PageControl");
-			o = Instantiate(g) as GameObject;
-			o.name = "Image_PageControl_" + i;
+			orgImgObj = GameObject.Find ("Image_PageControl");
+			setImgObj = Instantiate(orgImgObj) as GameObject;
+			setImgObj.name = "Image_PageControl_" + i;
 	     
 			// Centres the row of dots on x = 240 with 32 units between them; with 7 pages the
 			// first dot lands at 240 - 96 = 144 and the last at 336.
-			o.transform.position = new Vector3( 240 - ((DPAGE_MAX-1) * 32) / 2 + ( i * 32 ) , -710, -490 );
+			setImgObj.transform.position = new Vector3( 240 - ((DPAGE_MAX-1) * 32) / 2 + ( i * 32 ) , -710, -490 );
 		}
 		GameObject go = GameObject.Find ("Image_PageControl");
 		// The template is removed only after all copies exist, because each loop pass finds it by
@@ -190,7 +190,7 @@ public class Hint : MonoBehaviour
 				}
 			}
 		} else {
-			bool flag = false;
+			bool bChangeFin = false;
 			
 			if( iScrollDir == DLEFT )
 			{
@@ -213,7 +213,7 @@ public class Hint : MonoBehaviour
 					}
 
 					SetButtonInfo( iListIndex );
-					flag = true;
+					bChangeFin = true;
 				}
 			} else if( iScrollDir == DRIGHT ){
 				iScrollPosX+=iScrollMoveX;
@@ -233,7 +233,7 @@ public class Hint : MonoBehaviour
 					}
 					
 					SetButtonInfo( iListIndex );
-					flag = true;
+					bChangeFin = true;
 				}
 			}
 
@@ -250,7 +250,7 @@ public class Hint : MonoBehaviour
 				}
 				if( iScrollPosX <= 0 )
 				{
-					flag = true;
+					bChangeFin = true;
 				}
 			} else if( iScrollDir == DRETURN_RIGHT ){
 				iScrollPosX+=iScrollMoveX;
@@ -262,7 +262,7 @@ public class Hint : MonoBehaviour
 				}
 				if( iScrollPosX >= 0 )
 				{
-					flag = true;
+					bChangeFin = true;
 				}
 			}
 
@@ -276,7 +276,7 @@ public class Hint : MonoBehaviour
 			
 			// When the scroll ends, the windows snap back to their rest positions and the new page
 			// text is already set, so the jump is not seen.
-			if( flag == true ){
+			if( bChangeFin == true ){
 				for( int i = 0; i < DONEPAGEBUTTON_NUM; i++ )
 				{
 					CYVINORSprite.Instance.ObjectSetXPos( "Image_MessageWindow_L_"+i, -470 );

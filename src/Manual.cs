@@ -355,14 +355,14 @@ public class Manual : MonoBehaviour{
 				Obj.renderer.enabled = true;
 				
 				Obj = GameObject.Find("Image_MessageWindow_L_" + i + "/Text");
-				TextMesh test = (TextMesh)Obj.GetComponent("TextMesh");
+				TextMesh textMesh = (TextMesh)Obj.GetComponent("TextMesh");
 				
 				if(i == 0)
 				{
-					test.text = sTitle[iPage - 1];
+					textMesh.text = sTitle[iPage - 1];
 				}
 				else{
-					test.text = sMain[iPage - 1];
+					textMesh.text = sMain[iPage - 1];
 				}
 				
 				Obj.renderer.enabled = true;
@@ -373,14 +373,14 @@ public class Manual : MonoBehaviour{
 		{
 			GameObject Obj;
 			Obj = GameObject.Find("Image_MessageWindow_C_" + i + "/Text");
-			TextMesh test = (TextMesh)Obj.GetComponent("TextMesh");
+			TextMesh textMesh = (TextMesh)Obj.GetComponent("TextMesh");
 			
 			if(i == 0)
 			{
-				test.text = sTitle[iPage];
+				textMesh.text = sTitle[iPage];
 			}
 			else{
-				test.text = sMain[iPage];
+				textMesh.text = sMain[iPage];
 			}
 		}
 		
@@ -393,14 +393,14 @@ public class Manual : MonoBehaviour{
 				Obj.renderer.enabled = true;
 				
 				Obj = GameObject.Find("Image_MessageWindow_R_" + i + "/Text");
-				TextMesh test = (TextMesh)Obj.GetComponent("TextMesh");
+				TextMesh textMesh = (TextMesh)Obj.GetComponent("TextMesh");
 				
 				if(i == 0)
 				{
-					test.text = sTitle[iPage + 1];
+					textMesh.text = sTitle[iPage + 1];
 				}
 				else{
-					test.text = sMain[iPage + 1];
+					textMesh.text = sMain[iPage + 1];
 				}
 				
 				Obj.renderer.enabled = true;
