@@ -103,7 +103,7 @@ public class CYVINORInput : MonoBehaviour {
 						float aspect = designPixelWidth/designPixelHeight;
 						
 						//ずれ
-						float fDeltaY = 0;
+						float fDelta = 0;
 						
 						Touch touch = Input.GetTouch(0);
 						
@@ -119,10 +119,10 @@ public class CYVINORInput : MonoBehaviour {
 							vec.y = vec.y * (designPixelWidth*((float)Screen.height/(float)Screen.width));
 							
 							// For 480x960 the scaled height is 960, so y is lowered by 80.
-							fDeltaY = (designPixelWidth*((float)Screen.height/(float)Screen.width)) - designPixelHeight;
+							fDelta = (designPixelWidth*((float)Screen.height/(float)Screen.width)) - designPixelHeight;
 							//新
 							fTouch_x = vec.x;
-							fTouch_y = vec.y + (fDeltaY/2);
+							fTouch_y = vec.y + (fDelta/2);
 						}else{
 							log2 = string.Empty;
 							vec.x = vec.x / Screen.width;
@@ -140,9 +140,9 @@ public class CYVINORInput : MonoBehaviour {
 							
 							// Taller case: x is scaled to the width matching 800 high, then
 							// shifted left by half the extra width.
-							fDeltaY = (designPixelHeight*((float)Screen.width/(float)Screen.height)) - designPixelWidth;
+							fDelta = (designPixelHeight*((float)Screen.width/(float)Screen.height)) - designPixelWidth;
 							//新
-							fTouch_x = vec.x - (fDeltaY/2);
+							fTouch_x = vec.x - (fDelta/2);
 							fTouch_y = vec.y;
 						}
 						

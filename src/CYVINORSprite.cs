@@ -76,9 +76,9 @@ public class CYVINORSprite : MonoBehaviour {
 		OTAnimatingSprite spr = (OTAnimatingSprite)OT.ObjectByName(spriteName);
 		
 		if(spr != null){
-			Vector3 pos = spr.transform.localScale;
-			pos.x = size;
-			spr.transform.localScale = pos;
+			Vector3 scale = spr.transform.localScale;
+			scale.x = size;
+			spr.transform.localScale = scale;
 		}
 	}
 	
@@ -87,9 +87,9 @@ public class CYVINORSprite : MonoBehaviour {
 		OTAnimatingSprite spr = (OTAnimatingSprite)OT.ObjectByName(spriteName);
 		
 		if(spr != null){
-			Vector3 pos = spr.transform.localScale;
-			pos.y = size;
-			spr.transform.localScale = pos;
+			Vector3 scale = spr.transform.localScale;
+			scale.y = size;
+			spr.transform.localScale = scale;
 		}
 	}
 	
