@@ -43,14 +43,14 @@ public partial class DungeonData : MonoBehaviour {
 			}
 			num = EventCheck(DEVENTTYPE_OBSTACLE, posx, posy);
 			if(num != -1){
-				int fUseItem = 0;
+				int iUseItem = 0;
 				// An obstacle whose VAL1 is 1 can only be opened by a switch, so neither the thief
 				// nor a key is checked for it.
 				if(iEventData[iPlayerFloor][num][DEVENTDATA_VAL1] == 1){
-					fUseItem = 2;
+					iUseItem = 2;
 				}else if(JobCheck(CYVINORCommon.DJOB_THIEF, true)){
 					iItemProg = 100;
-					fUseItem = 1;
+					iUseItem = 1;
 				}else if(ItemCheck(DITEM_KEY)){
 					// iSelectedItem takes the first inventory slot holding a key. ItemCheck has
 					// already confirmed that one exists.
@@ -61,12 +61,12 @@ public partial class DungeonData : MonoBehaviour {
 						}
 					}
 					iItemProg = 0;
-					fUseItem = 1;
+					iUseItem = 1;
 				}
-				if(fUseItem == 1){
+				if(iUseItem == 1){
 					iTargetEventNum = num;
 					iEventType = DEVENTTYPE_ITEMUSE;
-				}else if(fUseItem == 2){
+				}else if(iUseItem == 2){
 					SetMessage("どこかに扉を開けるスイッチが\nあるはずだ。");
 				}else{
 					SetMessage("扉を開けるには鍵が必要だ。");
@@ -339,19 +339,19 @@ public partial class DungeonData : MonoBehaviour {
 	/// to everything but NONE. Fire beats wind, wind beats aqua, aqua beats fire, and each beats
 	/// NONE. Any other pair is a draw.
 	/// </summary>
-	private int ResultCheck(int iPlayerElemental, int iEnemyElemantal){
+	private int ResultCheck(int iPlayerElemental, int iEnemyElemental){
 		sDebugStr = "ResultCheck\n";
-		sDebugStr += iPlayerElemental+":"+iEnemyElemantal+"\n";
+		sDebugStr += iPlayerElemental+":"+iEnemyElemental+"\n";
 
 		if(iPlayerElemental == CYVINORCommon.Instance.DELEMENTAL_ALL){
-			if(iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_ALL){
+			if(iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_ALL){
 				return DRESULT_DRAW;
 			}else{
 				return DRESULT_WIN;
 			}
 		}
 		// At this point the player side is never ALL, so the inner draw branch cannot run.
-		if(iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_ALL){
+		if(iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_ALL){
 			if(iPlayerElemental == CYVINORCommon.Instance.DELEMENTAL_ALL){
 				return DRESULT_DRAW;
 			}else{
@@ -359,32 +359,32 @@ public partial class DungeonData : MonoBehaviour {
 			}
 		}
 		if(iPlayerElemental == CYVINORCommon.Instance.DELEMENTAL_NONE){
-			if(iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_NONE){
+			if(iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_NONE){
 				return DRESULT_DRAW;
 			}else{
 				return DRESULT_LOSE;
 			}
 		}
 		if(iPlayerElemental == CYVINORCommon.Instance.DELEMENTAL_FIRE){
-			if((iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_NONE) || (iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_WIND)){
+			if((iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_NONE) || (iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_WIND)){
 				return DRESULT_WIN;
-			}else if(iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_AQUA){
+			}else if(iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_AQUA){
 				return DRESULT_LOSE;
 			}else{
 				return DRESULT_DRAW;
 			}
 		}else if(iPlayerElemental == CYVINORCommon.Instance.DELEMENTAL_WIND){
-			if((iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_NONE) || (iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_AQUA)){
+			if((iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_NONE) || (iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_AQUA)){
 				return DRESULT_WIN;
-			}else if(iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_FIRE){
+			}else if(iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_FIRE){
 				return DRESULT_LOSE;
 			}else{
 				return DRESULT_DRAW;
 			}
 		}else if(iPlayerElemental == CYVINORCommon.Instance.DELEMENTAL_AQUA){
-			if((iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_NONE) || (iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_FIRE)){
+			if((iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_NONE) || (iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_FIRE)){
 				return DRESULT_WIN;
-			}else if(iEnemyElemantal == CYVINORCommon.Instance.DELEMENTAL_WIND){
+			}else if(iEnemyElemental == CYVINORCommon.Instance.DELEMENTAL_WIND){
 				return DRESULT_LOSE;
 			}else{
 				return DRESULT_DRAW;
@@ -730,61 +730,61 @@ public partial class DungeonData : MonoBehaviour {
 			savePath = "c:\\test";
 		}
 		sDebugStr += " 2";
-		int fileData = 0;
+		int iMakeSize = 0;
 		//クリア状態、クリアメンバー(4)
-		fileData += 5;
+		iMakeSize += 5;
 		//マッピングデータ
 		if(iDebugNum == 1){
-			fileData += 200;
+			iMakeSize += 200;
 		}else{
-			for(int i2=0; i2<iFloorNum; i2++){
+			for(int i=0; i<iFloorNum; i++){
 				// Each floor contributes rows times the length of row 0, so every row of a floor
 				// is assumed to be as wide as the first.
-				fileData += iMapData[i2].Length*iMapData[i2][0].Length;
+				iMakeSize += iMapData[i].Length*iMapData[i][0].Length;
 			}
 		}
-		sDebugStr += " 3:"+fileData;
+		sDebugStr += " 3:"+iMakeSize;
 		if (!File.Exists (savePath + "/" + savefileName)){
 			// セーブファイル作成処理
-			byte[] bytes = new byte[fileData];
-			for(int i2=0; i2>fileData; i2++){
-				bytes[i2] = 0;
+			byte[] bytes = new byte[iMakeSize];
+			for(int i=0; i>iMakeSize; i++){
+				bytes[i] = 0;
 			}
-			// A missing file is created at full size so the read below always finds fileData
+			// A missing file is created at full size so the read below always finds iMakeSize
 			// bytes. A new byte array is already all zeros.
 			File.WriteAllBytes (savePath + "/" + savefileName, bytes);
 		}
 		sDebugStr += " 4";
-		int data = 0;
-		byte[] t;
+		int iPointer = 0;
+		byte[] readByteData;
 		// ファイルの読み込み
 		using FileStream fs = new FileStream (savePath+ "/" +savefileName, FileMode.Open, FileAccess.Read);
 		// バイナリリーダ
 		BinaryReader bin = new BinaryReader (fs);
 		// The file holds 5 header bytes (clear flag, four clear members) followed by one byte per
-		// tile of every floor, row by row. With two floors of 10x10 tiles fileData is 5 + 100 +
+		// tile of every floor, row by row. With two floors of 10x10 tiles iMakeSize is 5 + 100 +
 		// 100 = 205 bytes.
-		t = bin.ReadBytes (fileData);
+		readByteData = bin.ReadBytes (iMakeSize);
 		sDebugStr += " 5";
 		// クリア判定
-		iClearFlag = t[0];
+		iClearFlag = readByteData[0];
 		// クリアメンバー
-		iClearMember[0] = t[1];
-		iClearMember[1] = t[2];
-		iClearMember[2] = t[3];
-		iClearMember[3] = t[4];
+		iClearMember[0] = readByteData[1];
+		iClearMember[1] = readByteData[2];
+		iClearMember[2] = readByteData[3];
+		iClearMember[3] = readByteData[4];
 		sDebugStr += " 4";
 
 
 		// 自動マッピング 順番通りに入っているはず
-		for(int i2=0; i2<iMappingData.Length; i2++){
-			for(int j=0; j<iMappingData[i2].Length; j++){
-				for(int k=0; k<iMappingData[i2][j].Length; k++){
+		for(int i=0; i<iMappingData.Length; i++){
+			for(int j=0; j<iMappingData[i].Length; j++){
+				for(int k=0; k<iMappingData[i][j].Length; k++){
 					// Mapping bytes are consumed in floor, row, column order starting at offset 5,
 					// so iMappingData must have the same shape as the floors used to size
-					// fileData, or the index runs past the bytes read.
-					iMappingData[i2][j][k] = t[5+data];
-					data++;
+					// iMakeSize, or the index runs past the bytes read.
+					iMappingData[i][j][k] = readByteData[5+iPointer];
+					iPointer++;
 				}
 			}
 		}

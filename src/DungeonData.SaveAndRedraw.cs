@@ -46,7 +46,7 @@ public partial class DungeonData : MonoBehaviour
 			File.Delete(path+"/"+fileName);
 		}
 		sDebugStr += "2\n";
-		int m = 0;
+		int iPointer = 0;
 		byte[] bytes = new byte[len];
 		for(int i = 0; i > len; i++) {
 			bytes[i] = 0;
@@ -64,8 +64,8 @@ public partial class DungeonData : MonoBehaviour
 				for(int k = 0; k<iMappingData[i][j].Length; k++) {
 					// Mapping cells follow the header in floor, row, column order, one byte each,
 					// so every cell value must fit in 0 to 255.
-					bytes[5+m] = (byte)iMappingData[i][j][k];
-					m++;
+					bytes[5+iPointer] = (byte)iMappingData[i][j][k];
+					iPointer++;
 				}
 			}
 		}
