@@ -26,24 +26,24 @@ public partial class DungeonData : MonoBehaviour
 		// that floor's arrays partly filled.
 		while (sr.Peek() != -1) {
 			if (iReadstate == DREADSTATE_NAME) {
-				string[] textAsset = sr.ReadLine().Split(',');
-				sDungeonName = textAsset[0];
+				string[] workText = sr.ReadLine().Split(',');
+				sDungeonName = workText[0];
 				Debug.Log("sDungeonName:" + sDungeonName);
 
 				iReadstate = DREADSTATE_MEMBERNUM;
 			}
 			else if (iReadstate == DREADSTATE_MEMBERNUM) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iMemberNum = int.Parse(textAsset[0]);
+				iMemberNum = int.Parse(workText[0]);
 				Debug.Log("iMemberNum:" + iMemberNum);
 
 				iReadstate = DREADSTATE_FLOORNUM;
 			}
 			else if (iReadstate == DREADSTATE_FLOORNUM) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iFloorNum = int.Parse(textAsset[0]);
+				iFloorNum = int.Parse(workText[0]);
 				Debug.Log("iFloorNum:" + iFloorNum);
 
 				// Floor count sizes every per-floor array, so more "FLOOR" blocks than this count
@@ -59,36 +59,36 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_LEVEL;
 			}
 			else if (iReadstate == DREADSTATE_LEVEL) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iLevel = int.Parse(textAsset[0]);
+				iLevel = int.Parse(workText[0]);
 				Debug.Log("iLevel:" + iLevel);
 
 				iReadstate = DREADSTATE_ITEM;
 			}
 			else if (iReadstate == DREADSTATE_ITEM) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
 				// Exactly three item values are read; extra fields on the line are ignored and
 				// fewer throw.
 				iPlayerItem = new int[3];
 				for (int i = 0; i < iPlayerItem.Length; i++) {
-					iPlayerItem[i] = int.Parse(textAsset[i]);
+					iPlayerItem[i] = int.Parse(workText[i]);
 				}
 				iReadstate = DREADSTATE_IN;
 			}
 			else if (iReadstate == DREADSTATE_IN) {
 
-				string[] textAsset = sr.ReadLine().Split(',');
-				string strWork = textAsset[0];
+				string[] workText = sr.ReadLine().Split(',');
+				string strWork = workText[0];
 				// A line other than "FLOOR" where a floor should start ends parsing, so trailing
 				// text after the last floor is tolerated. Fewer floors than the declared count
 				// leave the later slots null.
 				if (strWork.CompareTo("FLOOR") == 0) {
-					textAsset = sr.ReadLine().Split(',');
-					iIn[iDataCount, 0] = int.Parse(textAsset[0]);
-					iIn[iDataCount, 1] = int.Parse(textAsset[1]);
-					iIn[iDataCount, 2] = int.Parse(textAsset[2]);
+					workText = sr.ReadLine().Split(',');
+					iIn[iDataCount, 0] = int.Parse(workText[0]);
+					iIn[iDataCount, 1] = int.Parse(workText[1]);
+					iIn[iDataCount, 2] = int.Parse(workText[2]);
 					Debug.Log("iIn:" + iIn[iDataCount, 0] + " " + iIn[iDataCount, 1] + " " + iIn[iDataCount, 2]);
 
 					iReadstate = DREADSTATE_OUT;
@@ -99,22 +99,22 @@ public partial class DungeonData : MonoBehaviour
 			}
 			else if (iReadstate == DREADSTATE_OUT) {
 
-				string[] textAsset = sr.ReadLine().Split(',');
-				iOut[iDataCount, 0] = int.Parse(textAsset[0]);
-				iOut[iDataCount, 1] = int.Parse(textAsset[1]);
-				iOut[iDataCount, 2] = int.Parse(textAsset[2]);
+				string[] workText = sr.ReadLine().Split(',');
+				iOut[iDataCount, 0] = int.Parse(workText[0]);
+				iOut[iDataCount, 1] = int.Parse(workText[1]);
+				iOut[iDataCount, 2] = int.Parse(workText[2]);
 				Debug.Log("iOut:" + iOut[iDataCount, 0] + " " + iOut[iDataCount, 1] + " " + iOut[iDataCount, 2]);
 
 				iReadstate = DREADSTATE_MAPSIZE;
 			}
 			else if (iReadstate == DREADSTATE_MAPSIZE) {
 
-				string[] textAsset = sr.ReadLine().Split(',');
-				iMapSize[iDataCount, 0] = int.Parse(textAsset[0]);
+				string[] workText = sr.ReadLine().Split(',');
+				iMapSize[iDataCount, 0] = int.Parse(workText[0]);
 				// Width and height sit on two separate lines, each in the first field; for example
 				// "5" then "3" gives a 5-wide, 3-high floor.
-				textAsset = sr.ReadLine().Split(',');
-				iMapSize[iDataCount, 1] = int.Parse(textAsset[0]);
+				workText = sr.ReadLine().Split(',');
+				iMapSize[iDataCount, 1] = int.Parse(workText[0]);
 				Debug.Log("iMapSize:" + iMapSize[iDataCount, 0] + " " + iMapSize[iDataCount, 1]);
 
 				// Rows are indexed by y first, so cells are read as iMapData[floor][y][x].
@@ -133,11 +133,11 @@ public partial class DungeonData : MonoBehaviour
 				// Reads all height rows in one pass and calls ReadLine directly, so a file ending
 				// inside the grid passes null to Split and throws NullReferenceException.
 				for (int iy = 0; iy < iMapSize[iDataCount, 1]; iy++) {
-					string[] textAsset = sr.ReadLine().Split(',');
+					string[] workText = sr.ReadLine().Split(',');
 					
 					for (int ix = 0; ix < iMapSize[iDataCount, 0]; ix++) {
 						// Only the first width fields of each row are used; a shorter row throws.
-						iMapData[iDataCount][iy][ix] = int.Parse(textAsset[ix]);
+						iMapData[iDataCount][iy][ix] = int.Parse(workText[ix]);
 						iMappingData[iDataCount][iy][ix] = 0;
 						Debug.Log("iMapData[" + iDataCount + "][" + iy + "][" + ix + "]:" + iMapData[iDataCount][iy][ix]);
 					}
@@ -146,8 +146,8 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_EVENTSIZE;
 			}
 			else if (iReadstate == DREADSTATE_EVENTSIZE) {
-				string[] textAsset = sr.ReadLine().Split(',');
-				iEventNum[iDataCount] = int.Parse(textAsset[0]);
+				string[] workText = sr.ReadLine().Split(',');
+				iEventNum[iDataCount] = int.Parse(workText[0]);
 				Debug.Log("iEventNum[" + iDataCount + "]:" + iEventNum[iDataCount]);
 
 				// Zero events is valid: the event array is empty and the next state reads no
@@ -162,11 +162,11 @@ public partial class DungeonData : MonoBehaviour
 			else if (iReadstate == DREADSTATE_EVENTDATA) {
 
 				for (int ie = 0; ie < iEventNum[iDataCount]; ie++) {
-					string[] textAsset = sr.ReadLine().Split(',');
+					string[] workText = sr.ReadLine().Split(',');
 
 					for (int id = 0; id < DEVENTDATA_MAX; id++) {
 						// Every event row must hold at least DEVENTDATA_MAX fields.
-						iEventData[iDataCount][ie][id] = int.Parse(textAsset[id]);
+						iEventData[iDataCount][ie][id] = int.Parse(workText[id]);
 						Debug.Log("iEventData[" + iDataCount + "][" + ie + "][" + id + "]:" + iEventData[iDataCount][ie][id]);
 					}
 				}
@@ -192,20 +192,20 @@ public partial class DungeonData : MonoBehaviour
 	static public void ReadDungeonDataAssets(string fileName) {
 		int iReadstate = DREADSTATE_NAME;
 		int iDataCount = 0;
-		string[] textAsset;
+		string[] textLines;
 		int index = 0;
 
 		Debug.Log("ReadDungeonDataAssets() fileName:" + fileName);
 
 		TextAsset ta = Resources.Load("MapData/" + fileName) as TextAsset;
 		// CRLF endings are turned into '\n' before the split, so no line keeps a trailing '\r'.
-		textAsset = ta.text.Replace("\r\n", "\n").Split('\n');
+		textLines = ta.text.Replace("\r\n", "\n").Split('\n');
 
 		// Stops at the first empty line as well as at the end. A blank line inside the data ends
 		// parsing early, and the empty entry after a final newline is skipped.
-		while (index < textAsset.Length && textAsset[index].CompareTo(string.Empty) != 0) {
+		while (index < textLines.Length && textLines[index].CompareTo(string.Empty) != 0) {
 			if (iReadstate == DREADSTATE_NAME) {
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 				sDungeonName = workText[0];
 				Debug.Log("sDungeonName:" + sDungeonName);
@@ -213,7 +213,7 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_MEMBERNUM;
 			}
 			else if (iReadstate == DREADSTATE_MEMBERNUM) {
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 
 				iMemberNum = int.Parse(workText[0]);
@@ -222,7 +222,7 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_FLOORNUM;
 			}
 			else if (iReadstate == DREADSTATE_FLOORNUM) {
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 
 				iFloorNum = int.Parse(workText[0]);
@@ -239,7 +239,7 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_LEVEL;
 			}
 			else if (iReadstate == DREADSTATE_LEVEL) {
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 
 				iLevel = int.Parse(workText[0]);
@@ -248,7 +248,7 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_ITEM;
 			}
 			else if (iReadstate == DREADSTATE_ITEM) {
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 
 				iPlayerItem = new int[3];
@@ -259,13 +259,13 @@ public partial class DungeonData : MonoBehaviour
 			}
 			else if (iReadstate == DREADSTATE_IN) {
 
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 				string strWork = workText[0];
 				if (strWork.CompareTo("FLOOR") == 0) {
 					// index is advanced inside states without a bounds check, so data cut off
 					// after "FLOOR" throws IndexOutOfRangeException.
-					workText = textAsset[index].Split(',');
+					workText = textLines[index].Split(',');
 					index++;
 					iIn[iDataCount, 0] = int.Parse(workText[0]);
 					iIn[iDataCount, 1] = int.Parse(workText[1]);
@@ -280,7 +280,7 @@ public partial class DungeonData : MonoBehaviour
 			}
 			else if (iReadstate == DREADSTATE_OUT) {
 
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 				iOut[iDataCount, 0] = int.Parse(workText[0]);
 				iOut[iDataCount, 1] = int.Parse(workText[1]);
@@ -291,10 +291,10 @@ public partial class DungeonData : MonoBehaviour
 			}
 			else if (iReadstate == DREADSTATE_MAPSIZE) {
 
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 				iMapSize[iDataCount, 0] = int.Parse(workText[0]);
-				workText = textAsset[index].Split(',');
+				workText = textLines[index].Split(',');
 				index++;
 				iMapSize[iDataCount, 1] = int.Parse(workText[0]);
 				Debug.Log("iMapSize:" + iMapSize[iDataCount, 0] + " " + iMapSize[iDataCount, 1]);
@@ -312,7 +312,7 @@ public partial class DungeonData : MonoBehaviour
 				// Consumes height lines without checking the empty-line stop condition, so a blank
 				// line inside the grid is parsed as a row and throws.
 				for (int iy = 0; iy < iMapSize[iDataCount, 1]; iy++) {
-					string[] workText = textAsset[index].Split(',');
+					string[] workText = textLines[index].Split(',');
 					index++;
 
 					for (int ix = 0; ix < iMapSize[iDataCount, 0]; ix++) {
@@ -325,7 +325,7 @@ public partial class DungeonData : MonoBehaviour
 				iReadstate = DREADSTATE_EVENTSIZE;
 			}
 			else if (iReadstate == DREADSTATE_EVENTSIZE) {
-				string[] workText = textAsset[index].Split(',');
+				string[] workText = textLines[index].Split(',');
 				index++;
 				iEventNum[iDataCount] = int.Parse(workText[0]);
 				Debug.Log("iEventNum[" + iDataCount + "]:" + iEventNum[iDataCount]);
@@ -340,7 +340,7 @@ public partial class DungeonData : MonoBehaviour
 			else if (iReadstate == DREADSTATE_EVENTDATA) {
 
 				for (int ie = 0; ie < iEventNum[iDataCount]; ie++) {
-					string[] workText = textAsset[index].Split(',');
+					string[] workText = textLines[index].Split(',');
 					index++;
 
 					for (int id = 0; id < DEVENTDATA_MAX; id++) {
@@ -384,30 +384,30 @@ public partial class DungeonData : MonoBehaviour
 		
 		while (sr.Peek() != -1) {
 			if (iWorkState == DREADSTATE_FILENAME) {
-				string[] textAsset = sr.ReadLine().Split(',');
-				sDungeonFileName = textAsset[0];
+				string[] workText = sr.ReadLine().Split(',');
+				sDungeonFileName = workText[0];
 
 				iWorkState = DREADSTATE_NOW_FLOOR;
 			}
 			else if (iWorkState == DREADSTATE_NOW_FLOOR) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iPlayerFloor = int.Parse(textAsset[0]);
+				iPlayerFloor = int.Parse(workText[0]);
 
 				iWorkState = DREADSTATE_NOW_POS;
 			}
 			else if (iWorkState == DREADSTATE_NOW_POS) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iPlayerMapX = int.Parse(textAsset[0]);
-				iPlayerMapY = int.Parse(textAsset[1]);
+				iPlayerMapX = int.Parse(workText[0]);
+				iPlayerMapY = int.Parse(workText[1]);
 				// Position line is x, y, direction in that order.
-				iPlayerDir = int.Parse(textAsset[2]);
+				iPlayerDir = int.Parse(workText[2]);
 
 				iWorkState = DREADSTATE_MEMBER_INFO;
 			}
 			else if (iWorkState == DREADSTATE_MEMBER_INFO) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
 				// The count is rebuilt from the member line rather than stored, counting every
 				// slot that is not CYVINORCommon.DJOB_NONE.
@@ -415,7 +415,7 @@ public partial class DungeonData : MonoBehaviour
 				// The line must supply at least as many fields as iSelectedMember already holds;
 				// that array is not reallocated here.
 				for (int i = 0; i < iSelectedMember.Length; i++) {
-					iSelectedMember[i] = int.Parse(textAsset[i]);
+					iSelectedMember[i] = int.Parse(workText[i]);
 					if (iSelectedMember[i] != CYVINORCommon.DJOB_NONE) {
 						iSelectedMemberNum++;
 					}
@@ -423,36 +423,36 @@ public partial class DungeonData : MonoBehaviour
 				iWorkState = DREADSTATE_MEMBER_LIFE;
 			}
 			else if (iWorkState == DREADSTATE_MEMBER_LIFE) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
 				// iMemberLife keeps its existing length, so the life line must have at least that
 				// many entries.
 				for (int i = 0; i < iMemberLife.Length; i++) {
-					iMemberLife[i] = int.Parse(textAsset[i]);
+					iMemberLife[i] = int.Parse(workText[i]);
 				}
 
 				// Hands over to the shared dungeon states, which reuse the DREADSTATE_NAME path.
 				iWorkState = DREADSTATE_NAME;
 			}
 			else if (iWorkState == DREADSTATE_NAME) {
-				string[] textAsset = sr.ReadLine().Split(',');
-				sDungeonName = textAsset[0];
+				string[] workText = sr.ReadLine().Split(',');
+				sDungeonName = workText[0];
 				Debug.Log("sDungeonName:" + sDungeonName);
 
 				iWorkState = DREADSTATE_MEMBERNUM;
 			}
 			else if (iWorkState == DREADSTATE_MEMBERNUM) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iMemberNum = int.Parse(textAsset[0]);
+				iMemberNum = int.Parse(workText[0]);
 				Debug.Log("iMemberNum:" + iMemberNum);
 
 				iWorkState = DREADSTATE_FLOORNUM;
 			}
 			else if (iWorkState == DREADSTATE_FLOORNUM) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iFloorNum = int.Parse(textAsset[0]);
+				iFloorNum = int.Parse(workText[0]);
 				Debug.Log("iFloorNum:" + iFloorNum);
 				
 				iIn = new int[iFloorNum, 3];
@@ -466,31 +466,31 @@ public partial class DungeonData : MonoBehaviour
 				iWorkState = DREADSTATE_LEVEL;
 			}
 			else if (iWorkState == DREADSTATE_LEVEL) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
-				iLevel = int.Parse(textAsset[0]);
+				iLevel = int.Parse(workText[0]);
 				Debug.Log("iLevel:" + iLevel);
 
 				iWorkState = DREADSTATE_ITEM;
 			}
 			else if (iWorkState == DREADSTATE_ITEM) {
-				string[] textAsset = sr.ReadLine().Split(',');
+				string[] workText = sr.ReadLine().Split(',');
 
 				iPlayerItem = new int[3];
 				for (int i = 0; i < iPlayerItem.Length; i++) {
-					iPlayerItem[i] = int.Parse(textAsset[i]);
+					iPlayerItem[i] = int.Parse(workText[i]);
 				}
 				iWorkState = DREADSTATE_IN;
 			}
 			else if (iWorkState == DREADSTATE_IN) {
 				
-				string[] textAsset = sr.ReadLine().Split(',');
-				string strWork = textAsset[0];
+				string[] workText = sr.ReadLine().Split(',');
+				string strWork = workText[0];
 				if (strWork.CompareTo("FLOOR") == 0) {
-					textAsset = sr.ReadLine().Split(',');
-					iIn[iDataCount, 0] = int.Parse(textAsset[0]);
-					iIn[iDataCount, 1] = int.Parse(textAsset[1]);
-					iIn[iDataCount, 2] = int.Parse(textAsset[2]);
+					workText = sr.ReadLine().Split(',');
+					iIn[iDataCount, 0] = int.Parse(workText[0]);
+					iIn[iDataCount, 1] = int.Parse(workText[1]);
+					iIn[iDataCount, 2] = int.Parse(workText[2]);
 					Debug.Log("iIn:" + iIn[iDataCount, 0] + " " + iIn[iDataCount, 1] + " " + iIn[iDataCount, 2]);
 					
 					iWorkState = DREADSTATE_OUT;
@@ -501,20 +501,20 @@ public partial class DungeonData : MonoBehaviour
 			}
 			else if (iWorkState == DREADSTATE_OUT) {
 				
-				string[] textAsset = sr.ReadLine().Split(',');
-				iOut[iDataCount, 0] = int.Parse(textAsset[0]);
-				iOut[iDataCount, 1] = int.Parse(textAsset[1]);
-				iOut[iDataCount, 2] = int.Parse(textAsset[2]);
+				string[] workText = sr.ReadLine().Split(',');
+				iOut[iDataCount, 0] = int.Parse(workText[0]);
+				iOut[iDataCount, 1] = int.Parse(workText[1]);
+				iOut[iDataCount, 2] = int.Parse(workText[2]);
 				Debug.Log("iOut:" + iOut[iDataCount, 0] + " " + iOut[iDataCount, 1] + " " + iOut[iDataCount, 2]);
 				
 				iWorkState = DREADSTATE_MAPSIZE;
 			}
 			else if (iWorkState == DREADSTATE_MAPSIZE) {
 				
-				string[] textAsset = sr.ReadLine().Split(',');
-				iMapSize[iDataCount, 0] = int.Parse(textAsset[0]);
-				textAsset = sr.ReadLine().Split(',');
-				iMapSize[iDataCount, 1] = int.Parse(textAsset[0]);
+				string[] workText = sr.ReadLine().Split(',');
+				iMapSize[iDataCount, 0] = int.Parse(workText[0]);
+				workText = sr.ReadLine().Split(',');
+				iMapSize[iDataCount, 1] = int.Parse(workText[0]);
 				Debug.Log("iMapSize:" + iMapSize[iDataCount, 0] + " " + iMapSize[iDataCount, 1]);
 				
 				iMapData[iDataCount] = new int[iMapSize[iDataCount, 1]][];
@@ -528,10 +528,10 @@ public partial class DungeonData : MonoBehaviour
 			}
 			else if (iWorkState == DREADSTATE_MAPDATA) {
 				for (int iy = 0; iy < iMapSize[iDataCount, 1]; iy++) {
-					string[] textAsset = sr.ReadLine().Split(',');
+					string[] workText = sr.ReadLine().Split(',');
 					
 					for (int ix = 0; ix < iMapSize[iDataCount, 0]; ix++) {
-						iMapData[iDataCount][iy][ix] = int.Parse(textAsset[ix]);
+						iMapData[iDataCount][iy][ix] = int.Parse(workText[ix]);
 						iMappingData[iDataCount][iy][ix] = 0;
 						Debug.Log("iMapData[" + iDataCount + "][" + iy + "][" + ix + "]:" + iMapData[iDataCount][iy][ix]);
 					}
@@ -540,8 +540,8 @@ public partial class DungeonData : MonoBehaviour
 				iWorkState = DREADSTATE_EVENTSIZE;
 			}
 			else if (iWorkState == DREADSTATE_EVENTSIZE) {
-				string[] textAsset = sr.ReadLine().Split(',');
-				iEventNum[iDataCount] = int.Parse(textAsset[0]);
+				string[] workText = sr.ReadLine().Split(',');
+				iEventNum[iDataCount] = int.Parse(workText[0]);
 				Debug.Log("iEventNum[" + iDataCount + "]:" + iEventNum[iDataCount]);
 				
 				iEventData[iDataCount] = new int[iEventNum[iDataCount]][];
@@ -554,10 +554,10 @@ public partial class DungeonData : MonoBehaviour
 			else if (iWorkState == DREADSTATE_EVENTDATA) {
 				
 				for (int ie = 0; ie < iEventNum[iDataCount]; ie++) {
-					string[] textAsset = sr.ReadLine().Split(',');
+					string[] workText = sr.ReadLine().Split(',');
 					
 					for (int id = 0; id < DEVENTDATA_MAX; id++) {
-						iEventData[iDataCount][ie][id] = int.Parse(textAsset[id]);
+						iEventData[iDataCount][ie][id] = int.Parse(workText[id]);
 						Debug.Log("iEventData[" + iDataCount + "][" + ie + "][" + id + "]:" + iEventData[iDataCount][ie][id]);
 					}
 				}
