@@ -67,8 +67,8 @@ public class Staff : MonoBehaviour
 			newObj.name = "Image_PageControl_" + i;
 			newObj.transform.position  = new Vector3(240-((DPAGE_MAX-1)*32)/2+i*32,-710,-490);
 		}
-		GameObject obj2 = GameObject.Find("Image_PageControl");
-		Destroy(obj2);
+		GameObject objDestroy = GameObject.Find("Image_PageControl");
+		Destroy(objDestroy);
 
 		SetButtonInfo( iListIndex );
 		
